@@ -1,0 +1,126 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class CustomAudioClip
+{
+    public AudioClip[] audioClips;
+    public bool playOnAwake;
+    public bool sound3D = true;
+    public float startDelayMin;
+
+    public float startDelayMax;
+    private bool initialized;
+    private AudioSource audio;
+    public float volumeMin = 1f;
+    public float volumeMax = 1f;
+    public float pitchMin = 1f;
+    public float pitchMax = 1f;
+
+    public void Play()
+    {
+      
+        // This plays the stored clip at the origin before the null check, so it needs audio
+        // already set.
+        AudioSource.PlayClipAtPoint(audio.clip, Vector3.zero);
+        if (audio && audio.clip && audio.enabled)
+        {
+            audio.Play();
+            Debug.Log("Play: " + audio.clip.name + " / " + audio.clip.length);
+        }
+    }
+
+    private void OneShot(AudioClip clip)
+    {
+        if (audio && clip && audio.enabled)
+        {
+            audio.PlayOneShot(clip);
+            Debug.Log("OneShot: " + clip.name);
+        }
+    }
+
+    private void Play(AudioSource audio_source, int index, AudioClipPlayType type, Vector3 position)
+    {
+        audio = audio_source;
+
+        // ClipAtPoint goes ahead without a source; all other types need an enabled one.
+        if ((audio && audio.enabled) || type == AudioClipPlayType.ClipAtPoint)
+        {
+            if (!initialized)
+                Init(audio);
+            AudioClip clip = null;
+            if (audioClips.Length > 0)
+            {
+                // Index must be inside the array; callers give a random or clamped index.
+                clip = audioClips[index];
+            }
+            else
+            {
+                // With no clips listed the source's own clip is used, which needs a source.
+                clip = audio.clip;
+            }
+            if (clip)
+            {
+                if (type == AudioClipPlayType.Default)
+                {
+                    audio.clip = clip;
+                }
+                float num = UnityEngine.Random.Range(volumeMin, volumeMax);
+                float num2 = UnityEngine.Random.Range(pitchMin, pitchMax);
+                // Delay is drawn even when unused; zero or playOnAwake plays at once, otherwise
+                // AudioManager plays it later.
+                float num3 = UnityEngine.Random.Range(startDelayMin, startDelayMax);
+                if (audio && type != AudioClipPlayType.ClipAtPoint)
+                {
+                    audio.volume = num;
+                    audio.pitch = num2;
+                }
+                if (type == AudioClipPlayType.ClipAtPoint)
+                {
+                    AudioSource.PlayClipAtPoint(clip, position, num);
+                    Debug.Log("PlayClipAtPoint: " + clip.name);
+                }
+                else if (type == AudioClipPlayType.OneShot)
+                {
+                    OneShot(clip);
+                }
+                else if (playOnAwake || (num3 <= 1.1754944e-38f))
+                {
+                    Play();
+                }
+                else if (num3 > 0f)
+                {
+                    AudioManager.AddDelayed(this, num3);
+                }
+            }
+        }
+    }
+
+    public void PlayRandom(AudioSource audio_source)
+    {
+        Play(audio_source, UnityEngine.Random.Range(0, audioClips.Length), AudioClipPlayType.Default, Vector3.zero);
+    }
+
+    public void PlayIndex(AudioSource audio_source, int idx)
+    {
+        // With an empty array the clamp gives -1, but the empty case uses the source's clip
+        // instead.
+        Play(audio_source, Mathf.Clamp(idx, 0, audioClips.Length - 1), AudioClipPlayType.Default, Vector3.zero);
+    }
+
+    public void PlayOneShot(AudioSource audio_source)
+    {
+        Play(audio_source, UnityEngine.Random.Range(0, audioClips.Length), AudioClipPlayType.OneShot, Vector3.zero);
+    }
+
+    public void PlayClipAtPoint(Vector3 position)
+    {
+        Play(null, UnityEngine.Random.Range(0, audioClips.Length), AudioClipPlayType.ClipAtPoint, position);
+    }
+
+    public void Init(AudioSource audio_source)
+    {
+        audio = audio_source;
+        initialized = true;
+    }
+}
