@@ -2,18 +2,6 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Count-up stages: None waits, EndlessScore counts the round score, BestScore counts the new best,
-/// Finish stops.
-/// </summary>
-public enum ClassicFinishedState
-{
-    None,
-    EndlessScore,
-	BestScore,
-    Finish,
-}
-
-/// <summary>
 /// Result screen after a classic round; the best score is saved in OnFadeIn before any counting
 /// starts.
 /// </summary>

@@ -1,40 +1,5 @@
 using UnityEngine;
 
-public enum ButtonType
-{
-	FadeIn,
-	FadeOut,
-	Back,
-	Push,
-	Exit,
-	
-	ActiveObjects,
-	
-	Link,
-	LinkCC,
-	SpuckyCars,
-	
-	Level,
-	LevelPlay,
-	World,
-	WorldPlay,
-	LevelSelect,
-	SkipTutorial,
-	
-	Home,
-	Play,
-	Resume,
-	Pause,
-	PausePlay,
-	Next,
-	Restart,
-	Leaderboards,
-	Achieve,
-	LookAt,
-
-}
-
-
 public class MenuButton : MonoBehaviour
 {	
 	public ButtonType buttonType;

@@ -1,24 +1,6 @@
 using UnityEngine;
 using System;
 
-public enum MenuType
-{
-    Start,
-    Main,
-    SelectWorld,
-    SelectLevel,
-    Options,
-    GUIMain,
-    GUIPause,
-    GUISuccess,
-    GUIFailed,
-    GUIUnlocked,
-    GUIShop,
-    GUIBalls,
-    GUITutorial,
-    Info
-}
-
 [RequireComponent(typeof(AudioSource))]
 public class MenuManager : MonoBehaviour
 {

@@ -64,7 +64,8 @@ public enum ButtonType
   Options,
   Classic,
   Dot,
-  Unlock
+  Unlock,
+  Separator
 }
 
 public delegate void Callback();
@@ -111,7 +112,9 @@ public enum DynamicObjectType
 public enum GameMode
 {
   Normal,
-  Classic
+  Classic,
+  Tutorial,
+  Singleplayer = Normal
 }
 
 public enum HandleTouch
