@@ -46,10 +46,10 @@ public class AudioManager : MonoBehaviour {
 
             if (sfx.timer <= 0)
             {
-                // Entries added with a clip never play; they are only removed when their timer
-                // ends.
                 if (sfx.audio != null)
                     sfx.audio.Play();
+                else if (sfx.clip != null)
+                    sfx.clip.Play();
 
 				queueSfx.RemoveAt(i);
             }

@@ -19,10 +19,6 @@ public class CustomAudioClip
 
     public void Play()
     {
-      
-        // This plays the stored clip at the origin before the null check, so it needs audio
-        // already set.
-        AudioSource.PlayClipAtPoint(audio.clip, Vector3.zero);
         if (audio && audio.clip && audio.enabled)
         {
             audio.Play();

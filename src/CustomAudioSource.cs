@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CustomAudioSource : MonoBehaviour
+{
+	public CustomAudioSourceData sound;
+
+	public void Play()
+	{
+		sound.PlayRandom(audio);
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CustomProjectorReceiver : MonoBehaviour
+{
+	public bool ignoreShadows;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Shadow : MonoBehaviour
+{
+	public GameObject shad;
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ShopItem
+{
+	public GameObject prefab;
+	public int cost;
+}

@@ -1,0 +1,37 @@
+// Stand-in for UnityEngine's Random: seedable pseudo-random values (int Range excludes max, float Range includes it).
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static System.Random rng = new System.Random();
+		static int s;
+
+		public static int seed { get { return s; } set { s = value; rng = new System.Random(value); } }
+
+		public static float value { get { return (float)(rng.Next(0, 16777217) / 16777216.0); } }
+
+		public static float Range(float min, float max) { return min + (max - min) * value; }
+
+		public static int Range(int min, int max) { return max > min ? rng.Next(min, max) : min; }
+
+		public static Vector2 insideUnitCircle
+		{
+			get
+			{
+				Vector2 v;
+				do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f);
+				return v;
+			}
+		}
+
+		public static Vector3 insideUnitSphere
+		{
+			get
+			{
+				Vector3 v;
+				do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f);
+				return v;
+			}
+		}
+	}
+}
