@@ -8,7 +8,7 @@ using UnityEngine;
 public class LocalizationTextMesh : MonoBehaviour
 {
 	public string textID = "";
-	public int maxLength = 12;
+	public int maxLength = 20;
 	public float characterSize = 1f;
 
 	bool forced;

@@ -13,7 +13,7 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
+		public float nearClipPlane = 0.3f;
 		public float depth;
 		public int cullingMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
@@ -22,8 +22,7 @@ namespace UnityEngine
 		public RenderTexture targetTexture;
 
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
-		public Shader replacementShader;
-		public void SetReplacementShader(Shader shader, string replacementTag) { replacementShader = shader; }
+		public void SetReplacementShader(Shader shader, string replacementTag) { }
 		public float aspect { get { return aspectSet ?? (float)Screen.width / Screen.height; } set { aspectSet = value; } }
 
 		public static Camera main

@@ -17,7 +17,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() where T : Component { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return gameObject.GetComponentsInChildren<T>(); }
@@ -31,7 +30,6 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter) { gameObject.BroadcastMessage(methodName, parameter); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, parameter, options); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessageUpwards(methodName, value, options); }
 
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
 		public Collider collider { get { return gameObject.collider; } }
@@ -41,8 +39,6 @@ namespace UnityEngine
 		public Animation animation { get { return gameObject.animation; } }
 		public AudioSource audio { get { return gameObject.audio; } }
 		public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
-		public ParticleEmitter particleEmitter { get { return gameObject.particleEmitter; } }
-		public GUIText guiText { get { return gameObject.guiText; } }
 		public GUITexture guiTexture { get { return gameObject.guiTexture; } }
 	}
 

@@ -11,6 +11,8 @@ namespace UnityEngine
 		Material[] shared = new Material[1];
 		bool instanced;
 
+		internal override void OnCloned() { instanced = false; }
+
 		public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } set { shared = new[] { value }; instanced = false; } }
 		// as Unity: the first read of .material gives this renderer its own copy of the shared material
 		public Material material
@@ -87,7 +89,6 @@ namespace UnityEngine
 	public class GUITexture : Behaviour
 	{
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Texture texture;
 	}
 
 	public class AudioSource : Behaviour
@@ -148,14 +149,13 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public struct Particle { public Vector3 position, velocity; }
+		public struct Particle { }
 		public bool enableEmission = true;
 		public bool isPlaying { get; private set; } = true;
 		public bool isPaused { get; private set; }
-		public int particleCount { get; private set; }
 		public void Play() { isPlaying = true; isPaused = false; }
 		public void Pause() { isPlaying = false; isPaused = true; }
-		public void SetParticles(Particle[] particles, int size) { particleCount = size; }
+		public void SetParticles(Particle[] particles, int size) { }
 	}
 
 	public class ParticleEmitter : Component

@@ -65,7 +65,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type) { return components.Find(c => type.IsInstanceOfType(c) && !c.destroyed); }
-		public Component GetComponent(string type) { return components.Find(c => c.GetType().Name == type && !c.destroyed); }
 		public T[] GetComponents<T>() where T : Component { return Collect<T>(false, true); }
 		public T GetComponentInChildren<T>() where T : Component
 		{
@@ -95,12 +94,6 @@ namespace UnityEngine
 		{
 			Host.Message(Host.Tree(this).FindAll(g => g.activeInHierarchy), methodName, parameter, options);
 		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			List<GameObject> chain = new List<GameObject>();
-			for (Transform t = transform; t != null; t = t.parent) chain.Add(t.gameObject);
-			Host.Message(chain, methodName, value, options);
-		}
 
 		public static GameObject Find(string name)
 		{
@@ -114,7 +107,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			GameObject[] all = FindGameObjectsWithTag(tag);
@@ -133,8 +125,6 @@ namespace UnityEngine
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 	}
 }

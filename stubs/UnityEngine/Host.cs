@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -13,7 +14,7 @@ namespace UnityEngine
 		public static float frameTime = 1f / 30f;
 		public static List<string> log = new List<string>();
 
-		internal class Invocation { public string method; public float time, rate; }
+		internal class Invocation { public string method; public float time; }
 		class Load { public int index; public bool additive; public AsyncOperation op = new AsyncOperation(); }
 
 		static List<GameObject> objects = new List<GameObject>();
@@ -27,6 +28,9 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// As at quit: live objects get OnDisable/OnDestroy (handlers unsubscribe), then everything is dropped.
+			foreach (GameObject go in objects.ToArray())
+				if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
 			foreach (GameObject go in objects)
 			{
 				go.destroyed = true;
@@ -111,11 +115,12 @@ namespace UnityEngine
 
 		internal static List<GameObject> Live() { return objects.FindAll(g => !g.destroyed && !g.IsPrefab); }
 
-		internal static List<GameObject> Tree(GameObject root)
+		// root and its descendants, depth first in hierarchy order
+		internal static List<GameObject> Tree(GameObject root, List<GameObject> list = null)
 		{
-			List<GameObject> list = new List<GameObject> { root };
-			for (int i = 0; i < list.Count; i++)
-				foreach (Transform child in list[i].transform.children) list.Add(child.gameObject);
+			list = list ?? new List<GameObject>();
+			list.Add(root);
+			foreach (Transform child in root.transform.children) Tree(child.gameObject, list);
 			return list;
 		}
 
@@ -202,8 +207,7 @@ namespace UnityEngine
 			List<Camera> cameras = new List<Camera>();
 			foreach (GameObject go in Live())
 				if (go.activeInHierarchy && go.GetComponent<Camera>() is Camera cam && cam.enabled) cameras.Add(cam);
-			cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
-			foreach (Camera cam in cameras) RenderCamera(cam);
+			foreach (Camera cam in cameras.OrderBy(c => c.depth)) RenderCamera(cam);
 		}
 
 		internal static void RenderCamera(Camera cam)
@@ -225,11 +229,11 @@ namespace UnityEngine
 
 		// ---- calls by name ----
 
-		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
 		internal static MethodInfo Method(Type type, string name, int args)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name + ":" + args;
+			var key = (type, name, args);
 			if (methods.TryGetValue(key, out MethodInfo found)) return found;
 			for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
@@ -240,7 +244,7 @@ namespace UnityEngine
 			return methods[key] = found;
 		}
 
-		internal static object Call(MonoBehaviour mb, string name, params object[] args)
+		internal static object Call(MonoBehaviour mb, string name, object[] args)
 		{
 			MethodInfo m = Method(mb.GetType(), name, args.Length);
 			if (m == null) return null;
@@ -252,9 +256,9 @@ namespace UnityEngine
 			{
 				return m.Invoke(mb, values);
 			}
-			catch (TargetInvocationException e)
+			catch (Exception e)
 			{
-				Report(mb.GetType().Name + "." + name, e.InnerException);
+				Report(mb.GetType().Name + "." + name, e.InnerException ?? e);
 				return null;
 			}
 		}
@@ -262,7 +266,7 @@ namespace UnityEngine
 		static void Send(MonoBehaviour mb, string name, params object[] args)
 		{
 			if (Method(mb.GetType(), name, args.Length) == null) return;
-			if (Call(mb, name, args) is IEnumerator routine) StartCoroutine(mb, routine, null);
+			if (Call(mb, name, args) is IEnumerator routine) StartCoroutine(mb, routine);
 		}
 
 		internal static void Message(List<GameObject> targets, string name, object value, SendMessageOptions options)
@@ -299,13 +303,12 @@ namespace UnityEngine
 				foreach (Invocation inv in mb.invokes.ToArray())
 				{
 					if (!mb.invokes.Contains(inv) || Time.time < inv.time) continue;
-					if (inv.rate > 0f) inv.time += inv.rate;
-					else mb.invokes.Remove(inv);
+					mb.invokes.Remove(inv);
 					Send(mb, inv.method);
 				}
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!Running(mb) && !mb.gameObject.loading)
@@ -313,7 +316,7 @@ namespace UnityEngine
 				Print("Coroutine couldn't be started because " + mb.name + " is inactive");
 				return null;
 			}
-			Coroutine co = new Coroutine { owner = mb, method = method };
+			Coroutine co = new Coroutine { owner = mb };
 			co.stack.Push(routine);
 			mb.coroutines.Add(co);
 			Advance(co);

@@ -24,7 +24,6 @@ namespace UnityEngine
 		public static Vector3 acceleration { get; private set; }
 		public static bool multiTouchEnabled { get; set; }
 		public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
-		public static int touchCount { get { return touchList.Length; } }
 		public static Touch GetTouch(int index) { return touchList[index]; }
 		public static bool GetMouseButton(int button) { return button == 0 && held; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }

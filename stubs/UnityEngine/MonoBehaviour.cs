@@ -20,24 +20,17 @@ namespace UnityEngine
 
 		public static void print(object message) { Debug.Log(message); }
 
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			invokes.Add(new Host.Invocation { method = methodName, time = Time.time + time, rate = repeatRate });
-		}
+		public void Invoke(string methodName, float time) { invokes.Add(new Host.Invocation { method = methodName, time = Time.time + time }); }
 		public void CancelInvoke() { invokes.Clear(); }
 		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-		public bool IsInvoking() { return invokes.Count > 0; }
 		public bool IsInvoking(string methodName) { return invokes.Exists(i => i.method == methodName); }
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			return Host.StartCoroutine(this, Host.Call(this, methodName, value, value != null) as IEnumerator, methodName);
+			return Host.StartCoroutine(this, Host.Call(this, methodName, value == null ? new object[0] : new[] { value }) as IEnumerator);
 		}
-		public void StopCoroutine(string methodName) { coroutines.RemoveAll(c => c.method == methodName); }
-		public void StopAllCoroutines() { coroutines.Clear(); }
 	}
 
 	public class YieldInstruction { }
@@ -45,7 +38,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal string method;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal int frame;
@@ -64,6 +56,5 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 }

@@ -12,8 +12,6 @@ namespace UnityEngine
 
 		public virtual string name { get; set; }
 
-		public int GetInstanceID() { return id; }
-
 		internal Object CloneAsset()
 		{
 			Object copy = (Object)MemberwiseClone();

@@ -28,7 +28,7 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
+		public Collider otherCollider;
 	}
 
 	public class Collision
@@ -62,7 +62,7 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity;
-		public bool isKinematic, useGravity = true, detectCollisions = true;
+		public bool isKinematic, detectCollisions = true;
 		public float mass = 1f, drag, angularDrag = 0.05f;
 		public RigidbodyInterpolation interpolation;
 		public CollisionDetectionMode collisionDetectionMode;
@@ -97,8 +97,6 @@ namespace UnityEngine
 	public class SpringJoint : Component
 	{
 		public Rigidbody connectedBody;
-		public Vector3 anchor, connectedAnchor;
-		public float spring, damper, minDistance, maxDistance;
 	}
 
 	public class Collider : Component
