@@ -48,15 +48,12 @@ namespace UnityEngine
 
 		public bool HasProperty(string prop) { return props.ContainsKey(prop); }
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Color GetColor(string prop) { return Get(prop, Color.white); }
+		public Color color { get { return Get("_Color", Color.white); } set { SetColor("_Color", value); } }
 		public void SetColor(string prop, Color value) { Set(prop, value); }
 
-		public float GetFloat(string prop) { return Get(prop, 0f); }
 		public void SetFloat(string prop, float value) { Set(prop, value); }
 
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Texture GetTexture(string prop) { return Get<Texture>(prop, null); }
+		public Texture mainTexture { get { return Get<Texture>("_MainTex", null); } set { SetTexture("_MainTex", value); } }
 		public void SetTexture(string prop, Texture value) { Set(prop, value); }
 
 		public Vector2 GetTextureOffset(string prop) { return Get(prop + "_ST.offset", Vector2.zero); }
@@ -86,16 +83,12 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public int depth;
-		public RenderTextureFormat format;
 		public bool useMipMap;
 
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
 			this.width = width;
 			this.height = height;
-			this.depth = depth;
-			this.format = format;
 			name = "";
 		}
 

@@ -10,8 +10,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Method)]
 	public class ContextMenu : Attribute
 	{
-		public readonly string menuItem;
-		public ContextMenu(string itemName) { menuItem = itemName; }
+		public ContextMenu(string itemName) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
