@@ -105,6 +105,8 @@ public class LevelSpawner : MonoBehaviour
 	
 	private IEnumerator LoadLevelC(string level_name)
     {
+    	// A GUI that RestartLevel destroyed is gone only at the end of this frame.
+    	yield return 0;
     	//load gui
     	if (MenuManager.instance == null)
     	{

@@ -21,6 +21,7 @@ namespace UnityEngine
 	{
 		Keyframe[] k;
 
+		public AnimationCurve() : this(new Keyframe[0]) { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
 		public Keyframe[] keys

@@ -174,6 +174,7 @@ namespace UnityEngine
 			{
 				mb.awoken = true;
 				Send(mb, "Awake");
+				Send(mb, "OnApplicationPause", false);
 			}
 			bool on = Running(mb) && mb.enabled;
 			if (on != mb.isOn)

@@ -12,7 +12,7 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "", "GUI", "Plates", "Chain", "Dynamic" };
+		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "", "GUI", "Plates", "Chain", "Dynamic", "Balls" };
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
 	}
 
