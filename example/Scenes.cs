@@ -13,7 +13,7 @@ public static partial class Scenes
 	{
 		for (int i = 0; i < Worlds.Length; i++)
 			Worlds[i] = new WorldName { sceneName = "W0" + (i + 1), fullNameID = "ID_WORLD_" + (i + 1), levelName = "W" + (i + 1),
-				levelNum = (i + 1).ToString(), unlockWorld = new[] { 0, 30, 70, 120, 180 }[i], classicLevels = new string[0], enabled = true };
+				levelNum = (i + 1).ToString(), unlockWorld = new[] { 0, 30, 70, 120, 180 }[i], classicLevels = i == 0 ? new[] { "W1_01", "W1_02" } : new string[0], enabled = true };
 	}
 
 	public static void Register()
@@ -25,6 +25,7 @@ public static partial class Scenes
 		Host.RegisterScene("GUI", BuildGui);
 		Host.RegisterScene("W1_01", BuildLevel_W1_01);
 		Host.RegisterScene("W1_02", BuildLevel_W1_02);
+		Host.RegisterScene("W1_03", BuildLevel_W1_03);
 	}
 
 	// Boot: the singletons that live for the whole run, and the Loader with its splash (kept with it).
@@ -35,9 +36,11 @@ public static partial class Scenes
 		settings.worlds = Worlds;
 		settings.enableTutorials = true;
 		settings.twitterCans = 100;
+		settings.customClassicLevels = true;
+		settings.lowendDevicesIOS = new[] { iPhoneGeneration.iPhone4 };
 		Add<Achievements>(s);
 		Add<GameCenterWrapper>(s);
-		Add<SocialManager>(s);
+		Add<SocialManager>(s).giftLink = "https://example.com/gift";
 		Add<AudioManager>(s);
 		Add<QualityManager>(s);
 		Add<LocalizationManager>(s).font = new Font();
@@ -124,19 +127,25 @@ public static partial class Scenes
 			WorldPlate(worlds.transform, i, levels, fxUpdate);
 		}
 
-		Button("Back", levels.transform, ButtonType.Back, 0, worlds, -3, -2.4f);
-		Button("Scores", levels.transform, ButtonType.Scores, 0, null, 3, -2.4f);
+		// Small, below the last row of tiles (a pressed button sinks; the tile behind must not take the touch).
+		Button("Back", levels.transform, ButtonType.Back, 0, worlds, -3, -2.6f).transform.localScale = Vector3.one * 0.5f;
+		Button("Scores", levels.transform, ButtonType.Scores, 0, null, 3, -2.6f).transform.localScale = Vector3.one * 0.5f;
+		// The news button asks for push notifications; it hides once they are on.
+		mm.notificationsButtons = new[] { Button("News", levels.transform, ButtonType.News, 0, null, -1.5f, -2.7f).gameObject };
+		mm.notificationsButtons[0].transform.localScale = Vector3.one * 0.5f;
 		for (int n = 1; n <= 20; n++)
 			LevelTile(levels.transform, n);
 	}
 
-	// Options: sound, music and iCloud toggles, reset (after the alert), language, gift link, and the credits scroll.
+	// Options: sound, music and iCloud toggles, reset (after the alert), language, gift link, the credits scroll with a can,
+	// and a drag that goes back.
 	static void BuildOptions(MenuManager mm, MenuObject options)
 	{
 		Button("Options", mm.mainMenu.transform, ButtonType.Options, 0, options, -2, -1.5f);
-		Button("Back", options.transform, ButtonType.Back, 0, mm.mainMenu, -3, -2.4f);
+		MenuButton back = Button("Back", options.transform, ButtonType.Back, 0, mm.mainMenu, -3, -2.4f);
 		Button("Reset", options.transform, ButtonType.Restart, 0, null, 2, -1.5f);
-		Button("Language", options.transform, ButtonType.SwitchLanguage, 0, null, 0, -1.5f);
+		Text("Name", Button("Language", options.transform, ButtonType.SwitchLanguage, 0, null, 0, -1.5f).transform)
+			.gameObject.AddComponent<LocalizationTextMesh>().textID = "ID_LANGUAGE";
 		Button("Gift", options.transform, ButtonType.Gift, 0, null, 2, 1.5f);
 		OptionType[] types = { OptionType.Sound, OptionType.Music, OptionType.iCloud };
 		for (int i = 0; i < types.Length; i++)
@@ -148,7 +157,19 @@ public static partial class Scenes
 			option.iconOff = Mesh(Go("Off", option.transform)).gameObject;
 		}
 		mm.credits = Go("Credits", options.transform, 0, 0, 2);
-		Add<MenuScroll>(mm.credits).scrollCollider = mm.credits.AddComponent<BoxCollider>();
+		MenuScroll scroll = Add<MenuScroll>(mm.credits);
+		scroll.scrollCollider = mm.credits.AddComponent<BoxCollider>();
+		GameObject can = Go("MenuCan", mm.credits.transform, 2, -1);
+		can.layer = LayerMask.NameToLayer("Dynamic");
+		Mesh(can);
+		can.AddComponent<BoxCollider>();
+		can.AddComponent<Rigidbody>();
+		scroll.cans = new[] { Add<MenuCan>(can) };
+		// A drag across the menu's upper half to the left presses Back.
+		MenuDrag drag = Add<MenuDrag>(Go("Drag", options.transform, 0, 1.5f, 1));
+		drag.gameObject.AddComponent<BoxCollider>().size = new Vector3(8, 2, 0.1f);
+		drag.guiCamera = mm.guiCamera.GetComponentInChildren<Camera>();
+		drag.activateLeft = back;
 	}
 
 	// Info: total stars, score and speedy levels, challenge, leaderboard, news page, and the score to beat.
@@ -178,7 +199,7 @@ public static partial class Scenes
 		Transform p = Go("World" + (i + 1), parent, i * WorldStep).transform;
 		p.gameObject.AddComponent<AudioSource>();
 		MenuWorld w = Add<MenuWorld>(p.gameObject);
-		MenuButton classic = Button("Classic", p, ButtonType.Classic, i + 1, null, 0, -2);
+		MenuButton classic = Button("Classic", p, ButtonType.Classic, i + 1, null, 0, -1.6f);
 		w.buttons = new[] { Button("Play", p, ButtonType.World, i + 1, levels), classic };
 		Button("Leaderboards", classic.transform, ButtonType.Leaderboards, 0, null, 1.5f);
 		foreach (MenuButton b in w.buttons)
@@ -204,12 +225,12 @@ public static partial class Scenes
 		w.padlockDest.explosionFxPivot = w.padlockDest.gameObject;
 		w.padlockDest.animationDelay = w.padlockDest.explosionDelay = w.padlockDest.destroyDelay = 0.5f;
 		w.padlockDest.explosionForce = w.padlockDest.explosionRadius = 5;
-		GameObject shackle = Go("Shackle", w.padlockDest.transform);
+		GameObject shackle = Go("Shackle", w.padlockDest.transform, 0, 0.5f);
 		shackle.AddComponent<BoxCollider>();
 		shackle.AddComponent<Rigidbody>().isKinematic = true;
 		w.padlockDest.gameObject.SetActive(false);
-		w.padlockEndless = Go("PadlockEndless", p, 0, -2);
-		w.plateEndless = Go("PlateEndless", p, 0, -2);
+		w.padlockEndless = Go("PadlockEndless", p, 0, -1.6f);
+		w.plateEndless = Go("PlateEndless", p, 0, -1.6f);
 		w.plateEndless.AddComponent<Animation>();
 		Transform rival = Go("ScoreToBeat", classic.transform).transform;
 		w.scoreToBeatNick = Text("Nick", rival);

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // The level side of the scenes: the world scene (cameras, level controller with the prefabs it spawns, spawner, lights,
-// shoot area), the in-game "GUI" scene (HUD, pause, ball shop, success and failed screens) and levels W1_01, W1_02.
+// shoot area), the in-game "GUI" scene (HUD, pause, ball shop, success, failed, classic end and tutorial screens) and
+// levels W1_01 to W1_03.
 public static partial class Scenes
 {
 	// The world scene stays while its levels are loaded into it and cleared again.
@@ -11,6 +12,7 @@ public static partial class Scenes
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		Add<CameraControl>(cam).blurAnim = Curve();
+		Add<CameraLOD>(cam);
 		Add<RenderLayers>(cam);
 		FadeCamera(null);
 		Go("Light", Add<LightManager>(Go("LightManager")).transform, 0, 5, -2).AddComponent<Light>();
@@ -31,6 +33,15 @@ public static partial class Scenes
 		CustomAudioSourceData[] sounds = { g.canCollisionAudio, g.canHitAudio, g.ballHitAudio, g.ballThrowAudio };
 		for (int i = 0; i < sounds.Length; i++)
 			sounds[i].audioClips = new[] { new AudioClip { name = sfx[i], length = 0.3f } };
+		// Cans knocking together: one of two clips at a random volume and pitch, a moment after the contact.
+		g.canCollisionAudio.audioClips = new[] { g.canCollisionAudio.audioClips[0], new AudioClip { name = "CanCollision2", length = 0.3f } };
+		g.canCollisionAudio.volumeMin = 0.6f;
+		g.canCollisionAudio.pitchMin = 0.9f;
+		g.canCollisionAudio.pitchMax = 1.1f;
+		g.canCollisionAudio.startDelayMin = 0.1f;
+		g.canCollisionAudio.startDelayMax = 0.2f;
+		// The audience boos a level lost without a can down.
+		g.audienceFailedMissedAudio.audioClips = new[] { new AudioClip { name = "AudienceBoo", length = 3 } };
 
 		g.ballUpgrades = new ShopItem[5];
 		for (int i = 0; i < g.ballUpgrades.Length; i++)
@@ -41,7 +52,9 @@ public static partial class Scenes
 		g.fxPowershotStart = Prefab("FxPowershotStart", typeof(ParticleSystem));
 		g.fxPowershotHit = Prefab("FxPowershotHit", typeof(ParticleSystem));
 		g.fxPowershotEndlessHit = Prefab("FxPowershotEndlessHit", typeof(ParticleSystem));
+		g.fxStrike = new[] { Prefab("FxStrike", typeof(ParticleSystem)) };
 		g.ballHitFx = Prefab("FxBallHit", typeof(ParticleSystem));
+		g.toxicFailFx = Prefab("FxToxicFail", typeof(ParticleSystem));
 		GameObject arrow = Prefab("TutorialArrow", typeof(Animation), typeof(LineRenderer));
 		arrow.transform.position = g.startBallPositions[1];
 		TutorialArrow ta = Add<TutorialArrow>(arrow);
@@ -158,17 +171,50 @@ public static partial class Scenes
 		Button("Quit", failed.transform, ButtonType.Quit, 0, null, -1, -2);
 		Button("Restart", failed.transform, ButtonType.Restart, 0, null, 1, -2);
 
-		foreach (MenuObject m in new[] { pause, balls, shop, success, failed })
+		// The endless game's end screen (tag "classic", handled as a success screen): the run's score, then a new best.
+		MenuObject classic = Menu("Classic", root.transform, MenuType.GUISuccess, 60);
+		classic.gameObject.tag = "classic";
+		classic.gameObject.AddComponent<AudioSource>();
+		GuiClassicFinished c = Add<GuiClassicFinished>(classic.gameObject);
+		c.slideAnimation = Go("Slide", classic.transform).AddComponent<Animation>();
+		Transform cp = c.slideAnimation.transform;
+		c.totalScoreText = Text("Total", cp, 0, 2);
+		c.bestScoreText = Text("Best", cp, 0, 1);
+		c.hiscoreIcon = Go("NewHiscore", cp, 2, 1);
+		c.bestScoreFx = Prefab("FxBestScore", typeof(ParticleSystem));
+		Transform toBeat = Go("ScoreToBeat", cp).transform;
+		c.toBeatNameText = Text("Nick", toBeat);
+		c.toBeatScoreText = Text("Value", toBeat);
+		c.scoreToBeatAvatar = Mesh(Go("Avatar", toBeat));
+		c.slideChallengeAnimation = Go("Challenge", classic.transform, 0, -4).AddComponent<Animation>();
+
+		// The tutorial screen: the level's texture on a plate that slides in over the HUD; Back closes it.
+		MenuObject tutorial = Menu("Tutorial", root.transform, MenuType.GUITutorial);
+		tutorial.gameObject.tag = "tutorial";
+		GuiTutorial gt = Add<GuiTutorial>(tutorial.gameObject);
+		gt.pivot = Go("Panel", tutorial.transform);
+		gt.pivot.AddComponent<Animation>();
+		gt.plate = Go("Plate", gt.pivot.transform);
+		Mesh(gt.plate);
+		GuiTogglePlate tp = Add<GuiTogglePlate>(gt.pivot);
+		tp.slideIn = toggle.slideIn;
+		tp.slideOut = toggle.slideOut;
+		Button("Back", gt.pivot.transform, ButtonType.Back, 0, null, 0, -3);
+
+		foreach (MenuObject m in new[] { pause, balls, shop, success, failed, tutorial })
 			m.previousMenu = main.gameObject;
 		success.hideMenus = failed.hideMenus = new[] { pause.gameObject };
 	}
 
-	// World 1, levels 1 and 2: a pyramid of required cans on a table. LevelSpawner clears a level by its root's name.
+	// World 1, levels 1 to 3: a pyramid of required cans on a table. LevelSpawner clears a level by its root's name.
 	static void BuildLevel_W1_01() { Level(3, 1500, 3000, 4000); }
 
 	static void BuildLevel_W1_02() { Level(2, 1000, 2500, 3500); }
 
-	static void Level(int rows, int star1, int star2, int star3)
+	// Level 3 opens with a tutorial screen (its texture is in Resources/Textures/Tutorials).
+	static void BuildLevel_W1_03() { Level(2, 1000, 2500, 3500).tutorialTextureName = "TutorialPowershot"; }
+
+	static LevelConfig Level(int rows, int star1, int star2, int star3)
 	{
 		GameObject level = Go("Level");
 		LevelConfig config = Add<LevelConfig>(level);
@@ -189,5 +235,6 @@ public static partial class Scenes
 				can.type = DynamicObjectType.Can;
 				can.score = 250;
 			}
+		return config;
 	}
 }

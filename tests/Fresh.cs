@@ -10,45 +10,52 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The common start of every test: a fresh engine, fresh save files, and the game's, plug-ins' and device settings'
-// statics as they are when the app launches.
+// The common start of every test: a fresh engine, fresh save files, and the statics of the game, the engine stand-in's
+// settings and the plug-in stand-ins as they are at launch; then the host's and the player's common steps.
 public static class Fresh
 {
 	static readonly string dir = Path.Combine(Path.GetTempPath(), "cans-tests-" + Environment.ProcessId);
 
-	// A new device with nothing saved.
+	// Launch values of statics: the app's (the game's, the engine's, the plug-ins' events) and the services' (plug-ins' data).
+	static readonly List<(FieldInfo, object, bool)> launch = new List<(FieldInfo, object, bool)>();
+
+	// A new device with nothing saved, and the plug-ins' services as new.
 	public static void Start()
 	{
 		Host.Reset();
 		if (Directory.Exists(dir))
 			Directory.Delete(dir, true);
 		Directory.CreateDirectory(dir);
+		foreach ((FieldInfo f, object value, bool service) in launch)
+			if (service)
+				f.SetValue(null, Copy(value));
 		Restart();
 	}
 
-	// The app is quit and launched again on the given device; every device shares one iCloud store.
+	// The app is quit and launched again on the given device; every device shares one iCloud store and the services.
 	public static void Restart(string device = "A")
 	{
 		Host.Reset();
-		foreach ((FieldInfo f, object value) in launch)
-			f.SetValue(null, Copy(value));
+		foreach ((FieldInfo f, object value, bool service) in launch)
+			if (!service)
+				f.SetValue(null, Copy(value));
 		PlayerPrefs.filePath = Path.Combine(dir, device + ".json");
 		P31Prefs.filePath = Path.Combine(dir, "icloud.json");
 	}
 
-	static readonly List<(FieldInfo, object)> launch = new List<(FieldInfo, object)>();
-
-	// Before any test runs: the launch values of the game's statics, the plug-ins' and the device settings'.
+	// Kept before any test runs; the save files go when the tests end.
 	[ModuleInitializer]
 	internal static void KeepLaunchValues()
 	{
+		AppDomain.CurrentDomain.ProcessExit += delegate { if (Directory.Exists(dir)) Directory.Delete(dir, true); };
 		IEnumerable<Type> types = typeof(GameSettings).Assembly.GetTypes()
 			.Concat(typeof(P31Prefs).Assembly.GetTypes().Where(t => t.Namespace == null))
 			.Concat(new[] { typeof(Application), typeof(Screen), typeof(SystemInfo), typeof(iPhoneSettings), typeof(AudioListener), typeof(QualitySettings) });
 		foreach (Type t in types.Where(t => !t.Name.StartsWith("<") && !t.ContainsGenericParameters))
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!f.IsLiteral && !f.IsInitOnly)
-					launch.Add((f, Copy(f.GetValue(null))));
+					launch.Add((f, Copy(f.GetValue(null)), t.Assembly == typeof(P31Prefs).Assembly && t.Namespace == null
+						&& !typeof(Delegate).IsAssignableFrom(f.FieldType)));
 	}
 
 	// A value as new: lists and tables (empty at launch) made anew, other objects copied so a test's changes stay its own.
@@ -85,6 +92,35 @@ public static class Fresh
 		Assert.True(Player.WaitFor(() => GameStatusSingleplayer.instance && !Loading.instance && MenuManager.instance.IsInputEnabled()
 			&& GameStatusSingleplayer.instance.GetBallsOnPlatform() > 0, 30), "the level did not start");
 		return GameStatusSingleplayer.instance;
+	}
+
+	// The player throws a ball waiting on the platform out of the shoot area.
+	public static Ball Throw()
+	{
+		GameStatusSingleplayer game = GameStatusSingleplayer.instance;
+		Assert.True(Player.WaitFor(() => game.GetBallsOnPlatform() > 0), "no ball to throw");
+		Ball ball = game.GetRegisteredObjects().OfType<Ball>().First(b => b && !b.IsThrown());
+		Player.Swipe(ball.gameObject, Camera.main, new Vector2(0, 120), 3);
+		Player.Leave((ShootArea)UnityEngine.Object.FindObjectOfType(typeof(ShootArea)), ball.gameObject);
+		return ball;
+	}
+
+	// The level's required cans still standing.
+	public static Puszka[] RequiredCans()
+	{
+		return GameStatusSingleplayer.instance.GetRegisteredObjects().OfType<Puszka>().Where(c => c && c.isRequired).ToArray();
+	}
+
+	// The ball hits these cans and knocks them off the table; gives their number.
+	public static int Knock(Ball ball, params Puszka[] cans)
+	{
+		foreach (Puszka can in cans)
+		{
+			Player.Contact(ball.gameObject, can.gameObject);
+			Player.Fall(can.gameObject);
+			Host.Step();
+		}
+		return cans.Length;
 	}
 
 	// Plays until the menu of this type is shown and takes input.

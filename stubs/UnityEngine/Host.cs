@@ -170,11 +170,11 @@ namespace UnityEngine
 		internal static void RefreshBehaviour(MonoBehaviour mb)
 		{
 			if (mb.destroyed || mb.gameObject.loading || dying.Contains(mb)) return;
-			if (Running(mb) && !mb.awoken)
+			bool awaking = Running(mb) && !mb.awoken;
+			if (awaking)
 			{
 				mb.awoken = true;
 				Send(mb, "Awake");
-				Send(mb, "OnApplicationPause", false);
 			}
 			bool on = Running(mb) && mb.enabled;
 			if (on != mb.isOn)
@@ -182,6 +182,8 @@ namespace UnityEngine
 				mb.isOn = on;
 				Send(mb, on ? "OnEnable" : "OnDisable");
 			}
+			if (awaking && !mb.destroyed)
+				Send(mb, "OnApplicationPause", false);
 			if (!Running(mb)) mb.coroutines.Clear();
 		}
 

@@ -1,0 +1,256 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The jobs around the levels (jobs.md J11, J14-J19, J22, J23): the endless game, saves, iCloud, Game Center, sharing,
+// notifications, screen effects and sound, each played from its start as the player or the host does.
+public class ServiceJobTests
+{
+	public ServiceJobTests() { Fresh.Start(); }
+
+	static GameSettings Settings { get { return GameSettings.instance; } }
+
+	static MenuObject Current { get { return MenuManager.instance.currentMenu; } }
+
+	static T[] All<T>() where T : Object { return Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
+
+	// Level 1 of world 1 played from the main menu to its success screen, one ball clearing it.
+	static void WinLevel()
+	{
+		Fresh.EnterLevel();
+		Fresh.Knock(Fresh.Throw(), Fresh.RequiredCans());
+		Fresh.Wait(MenuType.GUISuccess);
+	}
+
+	// Plays until a level with this many cans has its balls on the platform and takes input.
+	static void LevelStarts(int cans)
+	{
+		Assert.True(Player.WaitFor(() => MenuManager.instance && MenuManager.instance.IsInputEnabled() && Fresh.RequiredCans().Length == cans
+			&& GameStatusSingleplayer.instance.GetBallsOnPlatform() == 3, 30), "no level with " + cans + " cans started");
+	}
+
+	static void NoExceptions()
+	{
+		Assert.DoesNotContain(Host.log, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
+	public void J11_ClassicMode()
+	{
+		PlayerPrefsWrapper.SetIntSecure("unlockedEndless1", 1); // world 1's endless game, opened in an earlier run
+		Fresh.Boot();
+		GameStatusSingleplayer game = Fresh.EnterLevel(ButtonType.Classic);
+		Assert.Equal(GameMode.Classic, GameStatusSingleplayer.gameMode);
+		Assert.Equal(5, game.GetBalls());
+		Assert.Equal(6, Fresh.RequiredCans().Length);
+
+		// Strikes: W1_01 then W1_02 cleared with one ball each, each raising the multiplier; the levels cycle back to W1_01.
+		Fresh.Knock(Fresh.Throw(), Fresh.RequiredCans());
+		LevelStarts(3);
+		Assert.Equal((6, 2, 5), (game.cansClassic, game.scoreMultiplier, game.GetBalls()));
+		Fresh.Knock(Fresh.Throw(), Fresh.RequiredCans());
+		LevelStarts(6);
+		Assert.Equal((12, 3, 5), (game.cansClassic, game.scoreMultiplier, game.GetBalls()));
+
+		while (game.GetBalls() > 0)
+			Fresh.Throw();
+		Fresh.Wait(MenuType.GUISuccess);
+		GuiClassicFinished screen = Current.GetComponent<GuiClassicFinished>();
+		Assert.NotNull(screen);
+		Assert.True(Player.WaitFor(() => screen.hiscoreIcon.activeSelf && screen.bestScoreText.text == "12", 5), "no new record shown");
+		Assert.Equal("12", screen.totalScoreText.text);
+		Assert.Equal(12, Settings.GetScoreClassic());
+		Assert.Contains(GameCenterBinding.scores, s => s.category == "CK3_ScoreClassic1" && s.value == 12);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void J14_ProgressKept()
+	{
+		Fresh.Boot();
+		WinLevel();
+		int score = Settings.GetLevelScore(0), stars = Settings.GetLevelStars(0);
+		Assert.True(score > 0 && stars > 0 && Settings.GetLevelSpeedy(0));
+
+		Fresh.Restart();
+		Fresh.Boot();
+		Assert.Equal((score, stars, true), (Settings.GetLevelScore(0), Settings.GetLevelStars(0), Settings.GetLevelSpeedy(0)));
+		Assert.Equal((score, stars), (Settings.totalScore, Settings.totalStars));
+		Assert.Equal(2, Settings.GetUnlockedLevel());
+		Assert.Equal((6, 6), (Settings.cansTotal, Settings.statsCansKnocked));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void J15_ICloudSync()
+	{
+		// Device B, iCloud on: level 1 won with 5000 and the unlock-all bought; its store is kept aside to arrive later.
+		Fresh.Restart("B");
+		Fresh.Boot();
+		Fresh.Option(OptionType.iCloud, true);
+		Settings.SetLevelScore(0, 5000);
+		Settings.iapUnlockAll = true;
+		string fromB = File.ReadAllText(P31Prefs.filePath);
+		File.Delete(P31Prefs.filePath);
+
+		Fresh.Restart("A");
+		Fresh.Boot();
+		Fresh.Option(OptionType.iCloud, true);
+		Fresh.EnterLevel();
+		File.WriteAllText(P31Prefs.filePath, fromB);
+		P31Prefs.synchronize();
+		Assert.Equal(0, Settings.GetLevelScore(0));
+		Assert.False(Settings.iapUnlockAll);
+
+		// Restarting the level loads the game's GUI again, which merges the deferred keys.
+		Player.Tap(All<MenuButton>().First(b => b.activateMenu && b.activateMenu.menuType == MenuType.GUIPause));
+		Fresh.Wait(MenuType.GUIPause);
+		Player.Tap(Player.Button(ButtonType.Restart));
+		Assert.True(Player.WaitFor(() => Settings.GetLevelScore(0) == 5000, 30), "B's score did not arrive");
+		Assert.Equal(5000, PlayerPrefsWrapper.GetIntSecure("lvlSc0101", 0));
+		Assert.True(Settings.iapUnlockAll);
+		Assert.False(Settings.iCloudKeysChanged);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void J16_Achievements()
+	{
+		Fresh.Boot();
+		Fresh.EnterLevel();
+		// A long swipe (a powershot) whose ball stays on the table: all three balls are kept.
+		Ball ball = All<Ball>().First(b => !b.IsThrown());
+		Player.Swipe(ball.gameObject, Camera.main, new Vector2(0, 300), 3);
+		Fresh.Knock(ball, Fresh.RequiredCans());
+		Fresh.Wait(MenuType.GUISuccess);
+		Assert.Equal(100f, GameCenterBinding.achievements["CK3_TB1"]);
+		Assert.False(GameCenterBinding.achievements.ContainsKey("CK3_S1"));
+		Player.Tap(Player.Button(ButtonType.Quit));
+		Fresh.Wait(MenuType.SelectLevel);
+		Assert.Equal(6f, GameCenterBinding.achievements["CK3_S1"]);
+		Assert.Equal(2f, GameCenterBinding.achievements["CK3_PS1"]);
+		Assert.Contains("CK3_TB1", (List<string>)GameCenterWrapper.GetObject("AchievementsCompleted", typeof(List<string>)));
+
+		Fresh.Restart();
+		Fresh.Boot();
+		Assert.Equal((6, 1), (Achievements.instance.CansKnocked, Achievements.instance.PowershotsNo));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void J17_GameCenter()
+	{
+		GameCenterBinding.friends.Add(new GameCenterPlayer { playerId = "G:2", alias = "Rival" });
+		GameCenterBinding.friends.Add(new GameCenterPlayer { playerId = "G:3", alias = "Pal" });
+		GameCenterBinding.scores.Add(new GameCenterScore { category = "CK3_ScoreGlobal", playerId = "G:2", alias = "Rival", value = 9000 });
+		PlayerPrefsWrapper.SetIntSecure("lvlSc0101", 5000);
+		Fresh.Boot();
+		Assert.True(GameCenterBinding.signedIn);
+		Player.Tap(Player.Button(ButtonType.Achievements));
+		Player.Tap(Player.Button(ButtonType.Leaderboards));
+		Assert.Equal(new[] { "achievements", "leaderboard CK3_ScoreGlobal" }, GameCenterBinding.shown);
+
+		Player.Tap(Player.Button(ButtonType.News));
+		Fresh.Wait(MenuType.Info);
+		MenuInfo info = Current.GetComponent<MenuInfo>();
+		Assert.Equal(("Rival", "9000"), (info.scoreToBeatNick.text, info.scoreToBeatValue.text));
+		Player.Tap(info.challengeButton);
+		Assert.Equal(LocalizationManager.singleton.GetText("ID_SYS_022"), EtceteraBinding.lastAlert.message);
+		EtceteraManager.ClickAlertButton(LocalizationManager.singleton.GetText("ID_SYS_004"));
+		var challenge = Assert.Single(GameCenterBinding.challenges);
+		Assert.Equal((5000L, "CK3_ScoreGlobal"), (challenge.score, challenge.leaderboardId));
+		Assert.Equal(new[] { "G:3" }, challenge.playerIds);
+		Assert.True(GameCenterWrapper.instance.isChallengeSent(5000, "CK3_ScoreGlobal"));
+		Assert.True(info.challengeButton.locked);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void J18_SocialShare()
+	{
+		Fresh.Boot();
+		WinLevel();
+		string text = string.Format(LocalizationManager.singleton.GetText("ID_SYS_009"), Settings.GetWorldScore(0));
+		Player.Tap(Player.Button(ButtonType.Facebook));
+		Assert.Equal(text, FacebookBinding.lastText);
+		Assert.Contains(Settings.GetWorldScore(0).ToString(), text);
+		FacebookManager.CompleteComposer(true);
+		Assert.Equal(6 + Settings.twitterCans, Settings.cansTotal);
+		Player.Tap(Player.Button(ButtonType.Twitter));
+		Assert.Equal(text, TwitterBinding.lastText);
+		TwitterManager.CompleteTweetSheet(true);
+		Assert.Equal(6 + Settings.twitterCans, Settings.cansTotal);
+
+		Application.internetReachability = NetworkReachability.NotReachable;
+		TwitterBinding.lastText = null;
+		Player.Tap(Player.Button(ButtonType.Twitter));
+		Assert.Null(TwitterBinding.lastText);
+		Assert.Equal(LocalizationManager.singleton.GetText("ID_SYS_001"), EtceteraBinding.lastAlert.title);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void J19_Notifications()
+	{
+		Fresh.Boot();
+		Player.Tap(Player.Button(ButtonType.Play));
+		Fresh.Wait(MenuType.SelectWorld);
+		Player.Tap(Player.Button(ButtonType.World, 1));
+		Fresh.Wait(MenuType.SelectLevel);
+		GameObject news = Player.Button(ButtonType.News).gameObject;
+		Player.Tap(news.GetComponent<MenuButton>()); // the news button under the level tiles
+		Assert.Equal(P31RemoteNotificationType.Alert | P31RemoteNotificationType.Sound | P31RemoteNotificationType.Badge,
+			EtceteraBinding.getEnabledRemoteNotificationTypes());
+		Assert.False(news.activeSelf);
+		Assert.Equal(1, PlayerPrefsWrapper.GetIntSecure("NotificationsEnabled", 0));
+		Assert.Equal(EtceteraBinding.deviceToken, PlayerPrefsWrapper.GetStringSecure("UA_TOK", ""));
+
+		Fresh.Restart();
+		Fresh.Boot();
+		Assert.False(MenuManager.instance.notificationsButtons[0].activeSelf);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void J22_ScreenEffectsAndQuality()
+	{
+		iPhoneSettings.generation = iPhoneGeneration.iPhone4; // a device the game lists as low-end
+		Fresh.Boot();
+		Assert.False(GameSettings.hiendDevice);
+		Assert.False(QualityManager.selected.backgroundParticles || QualityManager.selected.renderShadows || QualityManager.selected.animateSceneLights);
+		Fresh.EnterLevel();
+		Assert.Equal(RenderingPath.VertexLit, Camera.main.renderingPath);
+		Assert.Equal(QualityManager.shaderMaximumLOD, Shader.globalMaximumLOD);
+		Assert.Equal(QualityManager.selected.fixedDeltaTime, Time.fixedDeltaTime);
+		Assert.Null(GameObject.Find("/BKG")); // the world's background particles are off
+		NoExceptions();
+	}
+
+	[Fact]
+	public void J23_Audio()
+	{
+		Fresh.Boot();
+		Fresh.Option(OptionType.Music, false);
+		Assert.False(MenuManager.instance.audio.isPlaying);
+		GameStatusSingleplayer game = Fresh.EnterLevel();
+		Assert.False(game.audio.isPlaying);
+
+		Puszka[] cans = Fresh.RequiredCans();
+		Player.Contact(cans[0].gameObject, cans[1].gameObject);
+		AudioSource knock = cans[1].audio;
+		Assert.Contains(knock.clip.name, new[] { "CanCollision", "CanCollision2" });
+		Assert.InRange(knock.volume, 0.6f, 1f);
+		Assert.InRange(knock.pitch, 0.9f, 1.1f);
+		Assert.False(knock.isPlaying);
+		Assert.True(Player.WaitFor(() => knock.isPlaying, 1), "the delayed knock did not sound");
+
+		for (int i = 0; i < 3; i++)
+			Fresh.Throw();
+		AudioSource audience = game.transform.Find("audience_addon").audio;
+		Assert.True(Player.WaitFor(() => audience.isPlaying, 10), "the audience did not react");
+		Assert.Equal("AudienceBoo", audience.clip.name);
+		NoExceptions();
+	}
+}
