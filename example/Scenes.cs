@@ -287,6 +287,7 @@ public static partial class Scenes
 			a.targetColor = Color.black;
 		}
 		fx.animFadeIn.targetColor = Color.clear;
+		fx.animFlash.curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0)); // up to the colour and back
 		return fx;
 	}
 

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 // The level side of the scenes: the world scene (cameras, level controller with the prefabs it spawns, spawner, lights,
-// shoot area), the in-game "GUI" scene (HUD, pause, ball shop, success, failed, classic end and tutorial screens) and
-// levels W1_01 to W1_03.
+// shoot area), the in-game "GUI" scene (HUD, pause, ball shop, success, failed, classic end, unlock announcement and
+// tutorial screens) and levels W1_01 to W1_03.
 public static partial class Scenes
 {
 	// The world scene stays while its levels are loaded into it and cleared again.
@@ -15,6 +15,17 @@ public static partial class Scenes
 		Add<CameraLOD>(cam);
 		Add<RenderLayers>(cam);
 		FadeCamera(null);
+		// Shadows: a projector camera (its texture blurred for the background) and the camera merging them into the
+		// lightmap; the bloom camera only applies the preset's shader LOD and goes.
+		GameObject shadows = Go("ShadowProjector", null, 0, 8, 5);
+		shadows.AddComponent<Camera>().depth = -2;
+		ShadowProjector projector = Add<ShadowProjector>(shadows);
+		projector.mainShadowProjector = true;
+		projector.blurMaterial = new Material(Shader.Find("Blur"));
+		GameObject merge = Go("MergeLightmap", null, 0, 8, 5);
+		merge.AddComponent<Camera>().depth = -1;
+		projector.mergeLightmap = Add<MergeLightmap>(merge);
+		Add<BloomRenderer>(Go("BloomCamera", cam.transform));
 		Go("Light", Add<LightManager>(Go("LightManager")).transform, 0, 5, -2).AddComponent<Light>();
 		Add<LevelSpawner>(Go("LevelSpawner"));
 		Go("BKG").AddComponent<ParticleSystem>();
@@ -188,6 +199,21 @@ public static partial class Scenes
 		c.scoreToBeatAvatar = Mesh(Go("Avatar", toBeat));
 		c.slideChallengeAnimation = Go("Challenge", classic.transform, 0, -4).AddComponent<Animation>();
 
+		// The announcement of a world or endless game a success opened (icon, name); Back goes on as the tapped button would.
+		MenuObject unlocked = mm.congratulationsMenu = Menu("Congratulations", root.transform, MenuType.GUIUnlocked, 80);
+		GuiCongratulations gc = Add<GuiCongratulations>(unlocked.gameObject);
+		gc.pivot = Go("Plate", unlocked.transform);
+		gc.pivot.AddComponent<Animation>();
+		gc.unlockWorld = Go("World", gc.pivot.transform);
+		gc.worldIcon = Mesh(Go("Icon", gc.unlockWorld.transform));
+		gc.unlockWorldNameText = Go("Name", gc.unlockWorld.transform, 0, -1).AddComponent<TextMesh>();
+		gc.unlockEndless = Go("Endless", gc.pivot.transform);
+		gc.endlessIcon = Mesh(Go("Icon", gc.unlockEndless.transform));
+		gc.unlockEndlessNameText = Go("Name", gc.unlockEndless.transform, 0, -1).AddComponent<TextMesh>();
+		Button("Back", unlocked.transform, ButtonType.Back, 0, null, 0, -2);
+		mm.menuShadowProjector = Go("MenuShadowProjector", root.transform);
+		mm.menuShadowProjector.SetActive(false);
+
 		// The tutorial screen: the level's texture on a plate that slides in over the HUD; Back closes it.
 		MenuObject tutorial = Menu("Tutorial", root.transform, MenuType.GUITutorial);
 		tutorial.gameObject.tag = "tutorial";
@@ -209,7 +235,8 @@ public static partial class Scenes
 	// World 1, levels 1 to 3: a pyramid of required cans on a table. LevelSpawner clears a level by its root's name.
 	static void BuildLevel_W1_01() { Level(3, 1500, 3000, 4000); }
 
-	static void BuildLevel_W1_02() { Level(2, 1000, 2500, 3500); }
+	// Level 2's lights swing (the sine light setup).
+	static void BuildLevel_W1_02() { Level(2, 1000, 2500, 3500).lightSetupType = LightSetupType.Sine; }
 
 	// Level 3 opens with a tutorial screen (its texture is in Resources/Textures/Tutorials).
 	static void BuildLevel_W1_03() { Level(2, 1000, 2500, 3500).tutorialTextureName = "TutorialPowershot"; }

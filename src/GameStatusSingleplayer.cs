@@ -391,7 +391,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 					bool comsumed = false;
 					foreach(DynamicObject obj in objects)
 					{
-						if(obj.type == DynamicObjectType.Ball)
+						if(obj && obj.type == DynamicObjectType.Ball)
 						{
 							Ball ball = (Ball)obj;
 							if(!ball.isKinematic && !ball.thrown  && !ball.toxicFail)

@@ -388,7 +388,8 @@ public class GuiClassicFinished : MonoBehaviour
 		// destroyed.
 		if(scoreToBeatAvatar.material.mainTexture != previusTexture
 		&& previusTexture != null
-		&& previusTexture != MenuManager.instance.scoreToBeatDefaultTexture)
+		&& previusTexture != MenuManager.instance.scoreToBeatDefaultTexture
+		&& previusTexture != MenuManager.instance.scoreToBeatAvatar.material.mainTexture)
 		{
 			Destroy(previusTexture);
 		}

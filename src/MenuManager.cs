@@ -1004,6 +1004,7 @@ public class MenuManager : MonoBehaviour
     {
         delayedCongratulationsFinish = callback;
         currentMenu.gameObject.BroadcastMessage("EndSequence", SendMessageOptions.DontRequireReceiver);
+        SwitchToMenu(congratulationsMenu);
     }
 
     int GetWorldScore()

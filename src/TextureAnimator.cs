@@ -55,7 +55,7 @@ public class TextureAnimator : MonoBehaviour
 				int columnId = currentFrame - rowId * columns;
 
 				Vector2 offset = uvSize;
-				offset.x *= (columnId - 1);
+				offset.x *= columnId;
 				offset.y *= rowId;
 
 				for (int c = 0; c < uv.Length; c++)

@@ -64,6 +64,29 @@ public class EndlessRulesTests
 		Assert.True(Assert.Single(waiting, b => !b).toxicFail);
 	}
 
+	// Upgraded in the shop, the balls on the platform are new ones; the toxic can takes one of them, not a replaced one.
+	[Fact]
+	public void ToxicCanCostsAWaitingBallAfterTheBallsWereUpgraded()
+	{
+		GameStatusSingleplayer game = Fresh.EnterLevel(ButtonType.Classic);
+		GameSettings.instance.cansTotal = 500;
+		Player.Tap(UnityEngine.Object.FindObjectsOfType(typeof(MenuButton)).Cast<MenuButton>()
+			.First(b => b.activateMenu && b.activateMenu.menuType == MenuType.GUIBalls));
+		Fresh.Wait(MenuType.GUIBalls);
+		Player.Tap(Player.Button(ButtonType.UpgradeBall));
+		Assert.True(Player.WaitFor(() => !game.IsPaused() && MenuManager.instance.IsInputEnabled()), "the game stayed paused");
+		Host.Step();
+		Ball[] waiting = game.GetRegisteredObjects().OfType<Ball>().Where(b => b).ToArray();
+		Assert.Equal(3, waiting.Length);
+		Player.Fall(ToxicCan().gameObject);
+		Host.Step();
+		Assert.Equal(4, game.GetBalls());
+		Assert.True(Assert.Single(waiting, b => !b).toxicFail);
+		Host.Run(1);
+		Assert.Equal(3, game.GetBallsOnPlatform());
+		Assert.DoesNotContain(Host.log, l => l.StartsWith("Exception"));
+	}
+
 	[Fact]
 	public void ToxicCanCostsNoBallInANormalGame()
 	{
