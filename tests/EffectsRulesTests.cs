@@ -36,26 +36,11 @@ public class EffectsRulesTests
 		Player.WaitFor(() => false, seconds);
 	}
 
-	// From the main menu into world 1's level of this number (unlocked in an earlier run), until its balls lie ready.
-	static void EnterLevel(int level)
-	{
-		Player.Tap(Player.Button(ButtonType.Play));
-		Fresh.Wait(MenuType.SelectWorld);
-		Player.Tap(Player.Button(ButtonType.World, 1));
-		Fresh.Wait(MenuType.SelectLevel);
-		Player.Tap(Player.Button(ButtonType.Level, level));
-		Assert.True(Player.WaitFor(() => GameStatusSingleplayer.instance && !Loading.instance && MenuManager.instance.IsInputEnabled()
-			&& GameStatusSingleplayer.instance.GetBallsOnPlatform() > 0, 30), "the level did not start");
-	}
-
 	[Fact]
 	public void FlashBlinksTheOverlayToItsColourAndClearsIt()
 	{
 		Fresh.Boot();
-		Player.Tap(Player.Button(ButtonType.Play));
-		Fresh.Wait(MenuType.SelectWorld);
-		Player.Tap(Player.Button(ButtonType.World, 1));
-		Fresh.Wait(MenuType.SelectLevel);
+		Fresh.LevelSelect();
 		CameraFX fx = MenuManager.instance.cameraFX;
 		Renderer overlay = fx.GetComponentInChildren<MeshRenderer>();
 		Assert.True(Player.WaitFor(() => !overlay.enabled), "the overlay stayed after the menu's fade in");
@@ -205,7 +190,7 @@ public class EffectsRulesTests
 		// Level 2 has the sine light setup: the lights swing by 0.3 around their own intensity, once every 2 s.
 		PlayerPrefsWrapper.SetIntSecure("unlockedLevel1", 2);
 		Fresh.Boot();
-		EnterLevel(2);
+		Fresh.EnterLevel(ButtonType.Level, 2);
 		Light light = LightManager.instance.GetComponentInChildren<Light>();
 		List<float> seen = new List<float>();
 		Player.WaitFor(() => { seen.Add(light.intensity); return false; }, 2.2f);
@@ -216,7 +201,7 @@ public class EffectsRulesTests
 		Fresh.Restart();
 		iPhoneSettings.generation = iPhoneGeneration.iPhone4;
 		Fresh.Boot();
-		EnterLevel(2);
+		Fresh.EnterLevel(ButtonType.Level, 2);
 		light = LightManager.instance.GetComponentInChildren<Light>();
 		seen.Clear();
 		Player.WaitFor(() => { seen.Add(light.intensity); return false; }, 2.2f);

@@ -84,7 +84,7 @@ public class EndlessRulesTests
 		Assert.True(Assert.Single(waiting, b => !b).toxicFail);
 		Host.Run(1);
 		Assert.Equal(3, game.GetBallsOnPlatform());
-		Assert.DoesNotContain(Host.log, l => l.StartsWith("Exception"));
+		Fresh.NoExceptions();
 	}
 
 	[Fact]

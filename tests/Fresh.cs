@@ -50,7 +50,7 @@ public static class Fresh
 		AppDomain.CurrentDomain.ProcessExit += delegate { if (Directory.Exists(dir)) Directory.Delete(dir, true); };
 		IEnumerable<Type> types = typeof(GameSettings).Assembly.GetTypes()
 			.Concat(typeof(P31Prefs).Assembly.GetTypes().Where(t => t.Namespace == null))
-			.Concat(new[] { typeof(Application), typeof(Screen), typeof(SystemInfo), typeof(iPhoneSettings), typeof(AudioListener), typeof(QualitySettings) });
+			.Concat(new[] { typeof(Application), typeof(Screen), typeof(SystemInfo), typeof(iPhoneSettings), typeof(AudioListener) });
 		foreach (Type t in types.Where(t => !t.Name.StartsWith("<") && !t.ContainsGenericParameters))
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!f.IsLiteral && !f.IsInitOnly)
@@ -77,21 +77,39 @@ public static class Fresh
 		Assert.True(Player.WaitFor(() => !Loader.instance), "the loader stayed");
 	}
 
-	// From the main menu the player taps into world 1's level 1 (or, with ButtonType.Classic, its endless game) and waits
-	// until the balls lie on the platform.
-	public static GameStatusSingleplayer EnterLevel(ButtonType start = ButtonType.Level)
+	// From the main menu the player taps Play and world 1 and waits for its level select.
+	public static void LevelSelect()
 	{
 		Player.Tap(Player.Button(ButtonType.Play));
 		Wait(MenuType.SelectWorld);
+		Player.Tap(Player.Button(ButtonType.World, 1));
+		Wait(MenuType.SelectLevel);
+	}
+
+	// From the main menu the player taps into world 1's level of this number (or, with ButtonType.Classic, its endless
+	// game) and waits until the balls lie on the platform.
+	public static GameStatusSingleplayer EnterLevel(ButtonType start = ButtonType.Level, int number = 1)
+	{
 		if (start == ButtonType.Level)
+			LevelSelect();
+		else
 		{
-			Player.Tap(Player.Button(ButtonType.World, 1));
-			Wait(MenuType.SelectLevel);
+			Player.Tap(Player.Button(ButtonType.Play));
+			Wait(MenuType.SelectWorld);
 		}
-		Player.Tap(Player.Button(start, 1));
+		Player.Tap(Player.Button(start, number));
 		Assert.True(Player.WaitFor(() => GameStatusSingleplayer.instance && !Loading.instance && MenuManager.instance.IsInputEnabled()
 			&& GameStatusSingleplayer.instance.GetBallsOnPlatform() > 0, 30), "the level did not start");
 		return GameStatusSingleplayer.instance;
+	}
+
+	// Level 1 of world 1 played from the main menu to its success screen, one ball clearing it.
+	public static GameStatusSingleplayer WinLevel()
+	{
+		GameStatusSingleplayer game = EnterLevel();
+		Knock(Throw(), RequiredCans());
+		Wait(MenuType.GUISuccess);
+		return game;
 	}
 
 	// The player throws a ball waiting on the platform out of the shoot area.
@@ -121,6 +139,12 @@ public static class Fresh
 			Host.Step();
 		}
 		return cans.Length;
+	}
+
+	// The host's log shows no exception thrown by a script.
+	public static void NoExceptions()
+	{
+		Assert.DoesNotContain(Host.log, l => l.StartsWith("Exception"));
 	}
 
 	// Plays until the menu of this type is shown and takes input.

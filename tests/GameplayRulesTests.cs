@@ -32,6 +32,6 @@ public class GameplayRulesTests
 		Assert.True(screen.scoreToBeatAvatar.material.mainTexture);
 		Assert.True(hudPhoto);
 		Assert.Equal(hudPhoto, MenuManager.instance.scoreToBeatAvatar.material.mainTexture);
-		Assert.DoesNotContain(Host.log, l => l.StartsWith("Exception"));
+		Fresh.NoExceptions();
 	}
 }

@@ -53,18 +53,10 @@ public class LevelJobTests
 		return All<AudioSource>().Any(a => a.clip && a.clip.name == clip && a.isPlaying);
 	}
 
-	static void NoExceptions()
-	{
-		Assert.DoesNotContain(Host.log, l => l.StartsWith("Exception"));
-	}
-
 	[Fact]
 	public void J05_LevelLoad()
 	{
-		Player.Tap(Player.Button(ButtonType.Play));
-		Fresh.Wait(MenuType.SelectWorld);
-		Player.Tap(Player.Button(ButtonType.World, 1));
-		Fresh.Wait(MenuType.SelectLevel);
+		Fresh.LevelSelect();
 		Renderer menuFade = All<CameraFX>()[0].GetComponentInChildren<MeshRenderer>();
 		float menuAlpha = 0;
 		Player.Tap(Player.Button(ButtonType.Level, 1));
@@ -83,7 +75,7 @@ public class LevelJobTests
 		Assert.Equal(3, game.GetBallsOnPlatform());
 		Assert.All(All<Ball>(), b => Assert.Equal("Ball1(Clone)", b.name));
 		Assert.False(All<CameraFX>()[0].GetComponentInChildren<MeshRenderer>().enabled);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -102,7 +94,7 @@ public class LevelJobTests
 		Assert.Equal(2, game.GetBalls());
 		Assert.False(Fresh.Throw().IsPowershot());
 		Assert.Equal(1, game.GetBalls());
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -120,15 +112,13 @@ public class LevelJobTests
 		Assert.Equal("+250", GameObject.Find("ScorePopup(Clone)").GetComponent<TextMesh>().text);
 		Assert.Equal(1, Achievements.instance.CansKnocked);
 		Assert.Equal(1, Settings.cansTotal);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
 	public void J08_LevelSuccess()
 	{
-		GameStatusSingleplayer game = Fresh.EnterLevel();
-		Fresh.Knock(Fresh.Throw(), Fresh.RequiredCans());
-		Fresh.Wait(MenuType.GUISuccess);
+		GameStatusSingleplayer game = Fresh.WinLevel();
 		GuiSuccess screen = Current.GetComponent<GuiSuccess>();
 		Assert.True(game.isFinished);
 		Assert.Equal(Settings.GetLevelScore(0).ToString(), screen.totalScoreText.text);
@@ -142,7 +132,7 @@ public class LevelJobTests
 		Assert.Equal(MenuType.GUIMain, Current.menuType);
 		Assert.Equal(3, Fresh.RequiredCans().Length);
 		Assert.Equal(0, game.GetScore());
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -162,7 +152,7 @@ public class LevelJobTests
 		Assert.Equal(3, game.GetBalls());
 		Assert.False(game.isFinished);
 		Assert.False(game.IsPaused());
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -188,7 +178,7 @@ public class LevelJobTests
 		Player.Tap(Player.Button(ButtonType.Quit));
 		Fresh.Wait(MenuType.SelectLevel);
 		Assert.False(MenuManager.isGame);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -223,7 +213,7 @@ public class LevelJobTests
 		Ball heavy = All<Ball>().Single(b => b.name == "HeavyBall(Clone)");
 		Assert.Equal(place, heavy.transform.position);
 		Assert.Equal(4, heavy.level);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	// The other things a ball knocks in a level, one rule each; the level holds them as the test adds them here.
@@ -266,7 +256,7 @@ public class LevelJobTests
 		Assert.True(piece.activeSelf);
 		Assert.False(piece.rigidbody.isKinematic);
 		Assert.Equal(LevelSpawner.instance.transform, piece.transform.parent);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -282,7 +272,7 @@ public class LevelJobTests
 		Assert.Equal(3, game.GetBalls());
 		Assert.Equal(1, Achievements.instance.ExtraBallsCollected);
 		Assert.True(Player.WaitFor(() => game.GetBallsOnPlatform() == 3, 2), "no new ball on the platform");
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -301,7 +291,7 @@ public class LevelJobTests
 		Assert.Equal(0.25f, Time.timeScale);
 		Host.Run(1.5f);
 		Assert.Equal(1, Time.timeScale);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -320,7 +310,7 @@ public class LevelJobTests
 		top.SendMessage("OnTriggerEnter", can.collider);
 		Host.Run(1);
 		Assert.True(can.transform.position.x > x + 0.1f);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	static TutorialArrow[] Arrows() { return All<TutorialArrow>(); }
@@ -340,7 +330,7 @@ public class LevelJobTests
 		Player.Contact(Fresh.Throw().gameObject, Fresh.RequiredCans()[0].gameObject);
 		Host.Run(4);
 		Assert.Empty(Arrows());
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -349,10 +339,7 @@ public class LevelJobTests
 		Fresh.Restart();
 		PlayerPrefsWrapper.SetIntSecure("unlockedLevel1", 3);
 		Fresh.Boot();
-		Player.Tap(Player.Button(ButtonType.Play));
-		Fresh.Wait(MenuType.SelectWorld);
-		Player.Tap(Player.Button(ButtonType.World, 1));
-		Fresh.Wait(MenuType.SelectLevel);
+		Fresh.LevelSelect();
 		Player.Tap(Player.Button(ButtonType.Level, 3));
 		Fresh.Wait(MenuType.GUITutorial);
 		GameStatusSingleplayer game = GameStatusSingleplayer.instance;
@@ -368,6 +355,6 @@ public class LevelJobTests
 		Assert.True(Player.WaitFor(() => game.GetBallsOnPlatform() == 3 && MenuManager.instance.IsInputEnabled()), "no balls after the tutorial");
 		Assert.False(game.IsPaused());
 		Assert.Equal(MenuType.GUIMain, Current.menuType);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 }

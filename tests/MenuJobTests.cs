@@ -9,11 +9,6 @@ public class MenuJobTests
 
 	static MenuManager Menu { get { return MenuManager.instance; } }
 
-	static void NoExceptions()
-	{
-		Assert.DoesNotContain(Host.log, l => l.StartsWith("Exception"));
-	}
-
 	// Levels of a world won in turn as the success screen stores them (next level unlocked, score, stars), then the endless
 	// unlock checked.
 	static void Win(int world, int score, params int[] stars)
@@ -68,7 +63,7 @@ public class MenuJobTests
 		Assert.True(Preloader.isFinished);
 		Assert.NotEmpty(LocalizationManager.singleton.font.requestedCharacters);
 		Assert.True(Menu.audio.isPlaying, "no menu music");
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -106,7 +101,7 @@ public class MenuJobTests
 		Player.Swipe(GameObject.Find("Drag"), Camera.main, new Vector2(-200, 0), 4);
 		Fresh.Wait(MenuType.Main);
 		AssertCameraAt(Menu.mainMenu);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -131,16 +126,14 @@ public class MenuJobTests
 		Assert.True(Player.WaitFor(() => AtWorld(1)), "the dot did not move to world 2");
 		Player.Swipe(worlds[1].stars.gameObject, Camera.main, new Vector2(-300, 0), 6);
 		Assert.True(Player.WaitFor(() => AtWorld(2)), "the drag did not move to world 3");
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
 	public void J04_LevelSelect()
 	{
 		Fresh.Boot();
-		Fresh.EnterLevel();
-		Fresh.Knock(Fresh.Throw(), Fresh.RequiredCans());
-		Fresh.Wait(MenuType.GUISuccess);
+		Fresh.WinLevel();
 		Player.Tap(Player.Button(ButtonType.Quit));
 		Assert.True(Player.WaitFor(() => Menu && Menu.currentMenu == Menu.levelSelector, 30), "no level select after the level");
 		MenuLevel[] tiles = Menu.levelSelector.GetComponentsInChildren<MenuLevel>();
@@ -161,7 +154,7 @@ public class MenuJobTests
 		Assert.Equal(new[] { GameSettings.instance.GetLevelScore(0).ToString(), "0" }, tiles.Take(2).Select(t => t.score.text));
 		Player.Tap(Player.Button(ButtonType.Scores));
 		Assert.True(Player.WaitFor(() => tiles[0].score.renderer.enabled && !tiles[0].stars[0].gameObject.activeSelf), "the Scores button did not flip the tiles");
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -195,7 +188,7 @@ public class MenuJobTests
 
 		Player.Tap(Player.Button(ButtonType.Gift));
 		Assert.Contains("Application.OpenURL: https://example.com/gift", Host.log);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -221,7 +214,7 @@ public class MenuJobTests
 		Player.Tap(Player.Button(ButtonType.News));
 		Assert.Equal(new[] { info.iDNews.newsUrl }, EtceteraBinding.webPages);
 		Assert.Equal(info.iDNews.newsVersion, PlayerPrefs.GetInt("NewsVersion"));
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -244,6 +237,6 @@ public class MenuJobTests
 		Assert.True(Player.WaitFor(() => AtWorld(1) && Menu.IsInputEnabled() && background.color.r > 0.99f && !padlock), "world 2 not selected, or input not back");
 		Assert.True(!world.buttons[0].locked && !world.padlock.activeSelf);
 		Assert.Equal(0, PlayerPrefs.GetInt("UnlockWorld"));
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 }

@@ -26,9 +26,7 @@ public class MenuRulesTests
 			s.SetLevelStars(3);
 		}
 		s.RecalcStats();
-		Fresh.EnterLevel();
-		Fresh.Knock(Fresh.Throw(), Fresh.RequiredCans());
-		Fresh.Wait(MenuType.GUISuccess);
+		Fresh.WinLevel();
 		Player.Tap(Player.Button(ButtonType.Quit));
 		Fresh.Wait(MenuType.GUIUnlocked, 5);
 		GuiCongratulations shown = Menu.currentMenu.GetComponent<GuiCongratulations>();
@@ -44,6 +42,6 @@ public class MenuRulesTests
 		Assert.True(Player.WaitFor(() => Menu.IsInputEnabled() && s.selectedWorld == 1
 			&& Mathf.Abs(Menu.guiCamera.transform.position.x - Scenes.WorldStep) < 0.05f), "world 2 not selected, or input not back");
 		Assert.Equal(0, PlayerPrefs.GetInt("UnlockWorld"));
-		Assert.DoesNotContain(Host.log, l => l.StartsWith("Exception"));
+		Fresh.NoExceptions();
 	}
 }

@@ -16,24 +16,11 @@ public class ServiceJobTests
 
 	static T[] All<T>() where T : Object { return Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 
-	// Level 1 of world 1 played from the main menu to its success screen, one ball clearing it.
-	static void WinLevel()
-	{
-		Fresh.EnterLevel();
-		Fresh.Knock(Fresh.Throw(), Fresh.RequiredCans());
-		Fresh.Wait(MenuType.GUISuccess);
-	}
-
 	// Plays until a level with this many cans has its balls on the platform and takes input.
 	static void LevelStarts(int cans)
 	{
 		Assert.True(Player.WaitFor(() => MenuManager.instance && MenuManager.instance.IsInputEnabled() && Fresh.RequiredCans().Length == cans
 			&& GameStatusSingleplayer.instance.GetBallsOnPlatform() == 3, 30), "no level with " + cans + " cans started");
-	}
-
-	static void NoExceptions()
-	{
-		Assert.DoesNotContain(Host.log, l => l.StartsWith("Exception"));
 	}
 
 	[Fact]
@@ -63,14 +50,14 @@ public class ServiceJobTests
 		Assert.Equal("12", screen.totalScoreText.text);
 		Assert.Equal(12, Settings.GetScoreClassic());
 		Assert.Contains(GameCenterBinding.scores, s => s.category == "CK3_ScoreClassic1" && s.value == 12);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
 	public void J14_ProgressKept()
 	{
 		Fresh.Boot();
-		WinLevel();
+		Fresh.WinLevel();
 		int score = Settings.GetLevelScore(0), stars = Settings.GetLevelStars(0);
 		Assert.True(score > 0 && stars > 0 && Settings.GetLevelSpeedy(0));
 
@@ -80,7 +67,7 @@ public class ServiceJobTests
 		Assert.Equal((score, stars), (Settings.totalScore, Settings.totalStars));
 		Assert.Equal(2, Settings.GetUnlockedLevel());
 		Assert.Equal((6, 6), (Settings.cansTotal, Settings.statsCansKnocked));
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -112,7 +99,7 @@ public class ServiceJobTests
 		Assert.Equal(5000, PlayerPrefsWrapper.GetIntSecure("lvlSc0101", 0));
 		Assert.True(Settings.iapUnlockAll);
 		Assert.False(Settings.iCloudKeysChanged);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -136,7 +123,7 @@ public class ServiceJobTests
 		Fresh.Restart();
 		Fresh.Boot();
 		Assert.Equal((6, 1), (Achievements.instance.CansKnocked, Achievements.instance.PowershotsNo));
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -164,14 +151,14 @@ public class ServiceJobTests
 		Assert.Equal(new[] { "G:3" }, challenge.playerIds);
 		Assert.True(GameCenterWrapper.instance.isChallengeSent(5000, "CK3_ScoreGlobal"));
 		Assert.True(info.challengeButton.locked);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
 	public void J18_SocialShare()
 	{
 		Fresh.Boot();
-		WinLevel();
+		Fresh.WinLevel();
 		string text = string.Format(LocalizationManager.singleton.GetText("ID_SYS_009"), Settings.GetWorldScore(0));
 		Player.Tap(Player.Button(ButtonType.Facebook));
 		Assert.Equal(text, FacebookBinding.lastText);
@@ -188,17 +175,14 @@ public class ServiceJobTests
 		Player.Tap(Player.Button(ButtonType.Twitter));
 		Assert.Null(TwitterBinding.lastText);
 		Assert.Equal(LocalizationManager.singleton.GetText("ID_SYS_001"), EtceteraBinding.lastAlert.title);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
 	public void J19_Notifications()
 	{
 		Fresh.Boot();
-		Player.Tap(Player.Button(ButtonType.Play));
-		Fresh.Wait(MenuType.SelectWorld);
-		Player.Tap(Player.Button(ButtonType.World, 1));
-		Fresh.Wait(MenuType.SelectLevel);
+		Fresh.LevelSelect();
 		GameObject news = Player.Button(ButtonType.News).gameObject;
 		Player.Tap(news.GetComponent<MenuButton>()); // the news button under the level tiles
 		Assert.Equal(P31RemoteNotificationType.Alert | P31RemoteNotificationType.Sound | P31RemoteNotificationType.Badge,
@@ -210,7 +194,7 @@ public class ServiceJobTests
 		Fresh.Restart();
 		Fresh.Boot();
 		Assert.False(MenuManager.instance.notificationsButtons[0].activeSelf);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -225,7 +209,7 @@ public class ServiceJobTests
 		Assert.Equal(QualityManager.shaderMaximumLOD, Shader.globalMaximumLOD);
 		Assert.Equal(QualityManager.selected.fixedDeltaTime, Time.fixedDeltaTime);
 		Assert.Null(GameObject.Find("/BKG")); // the world's background particles are off
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 
 	[Fact]
@@ -251,6 +235,6 @@ public class ServiceJobTests
 		AudioSource audience = game.transform.Find("audience_addon").audio;
 		Assert.True(Player.WaitFor(() => audience.isPlaying, 10), "the audience did not react");
 		Assert.Equal("AudienceBoo", audience.clip.name);
-		NoExceptions();
+		Fresh.NoExceptions();
 	}
 }

@@ -25,7 +25,6 @@ public class GameCenterScore
 public class GameCenterAchievement
 {
 	public string identifier;
-	public float percentComplete;
 	public bool completed;
 }
 
@@ -117,7 +116,7 @@ public static class GameCenterBinding
 			GameCenterManager.loadAchievementsFailed?.Invoke("not authenticated");
 			return;
 		}
-		GameCenterManager.achievementsLoaded?.Invoke(achievements.Select(a => new GameCenterAchievement { identifier = a.Key, percentComplete = a.Value, completed = a.Value >= 100f }).ToList());
+		GameCenterManager.achievementsLoaded?.Invoke(achievements.Select(a => new GameCenterAchievement { identifier = a.Key, completed = a.Value >= 100f }).ToList());
 	}
 
 	public static void resetAchievements()

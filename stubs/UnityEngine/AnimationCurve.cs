@@ -22,19 +22,11 @@ namespace UnityEngine
 		Keyframe[] k;
 
 		public AnimationCurve() : this(new Keyframe[0]) { }
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-		public Keyframe[] keys
+		public AnimationCurve(params Keyframe[] keys)
 		{
-			get { return (Keyframe[])k.Clone(); }
-			set
-			{
-				k = value != null ? (Keyframe[])value.Clone() : new Keyframe[0];
-				System.Array.Sort(k, (p, q) => p.time.CompareTo(q.time));
-			}
+			k = (Keyframe[])keys.Clone();
+			System.Array.Sort(k, (p, q) => p.time.CompareTo(q.time));
 		}
-
-		public int length { get { return k.Length; } }
 
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{

@@ -97,30 +97,15 @@ namespace UnityEngine
 
 	public class Mesh : Object
 	{
-		Vector3[] verts = new Vector3[0], norms = new Vector3[0];
+		Vector3[] verts = new Vector3[0];
 		Vector2[] uvs = new Vector2[0];
 		int[] tris = new int[0];
 
 		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); } }
-		public Vector3[] normals { get { return (Vector3[])norms.Clone(); } set { norms = (Vector3[])value.Clone(); } }
 		public Vector2[] uv { get { return (Vector2[])uvs.Clone(); } set { uvs = (Vector2[])value.Clone(); } }
 		public int[] triangles { get { return (int[])tris.Clone(); } set { tris = (int[])value.Clone(); } }
 
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[verts.Length];
-			for (int i = 0; i + 2 < tris.Length; i += 3)
-			{
-				Vector3 a = verts[tris[i]];
-				Vector3 face = Vector3.Cross(verts[tris[i + 1]] - a, verts[tris[i + 2]] - a);
-				n[tris[i]] += face;
-				n[tris[i + 1]] += face;
-				n[tris[i + 2]] += face;
-			}
-			for (int i = 0; i < n.Length; i++)
-				n[i] = n[i].normalized;
-			norms = n;
-		}
+		public void RecalculateNormals() { }
 	}
 
 	public class Font : Object

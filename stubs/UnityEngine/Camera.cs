@@ -4,8 +4,8 @@ using System;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3, Nothing = 4 }
-	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2 }
+	public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3 }
+	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1 }
 
 	public class Camera : Behaviour
 	{

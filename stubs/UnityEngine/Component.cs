@@ -9,7 +9,6 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
 
 		// engine state that an Instantiate copy must not share with its original
@@ -24,12 +23,8 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { gameObject.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { gameObject.BroadcastMessage(methodName, parameter); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, parameter, options); }
 
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
 		public Collider collider { get { return gameObject.collider; } }

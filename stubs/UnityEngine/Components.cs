@@ -60,10 +60,8 @@ namespace UnityEngine
 
 	public class LineRenderer : Renderer
 	{
-		public Vector3[] positions = new Vector3[2];
-		public Color startColor, endColor;
-		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+		public void SetPosition(int index, Vector3 position) { }
+		public void SetColors(Color start, Color end) { }
 	}
 
 	public class MeshFilter : Component
@@ -151,10 +149,8 @@ namespace UnityEngine
 	{
 		public struct Particle { }
 		public bool enableEmission = true;
-		public bool isPlaying { get; private set; } = true;
-		public bool isPaused { get; private set; }
-		public void Play() { isPlaying = true; isPaused = false; }
-		public void Pause() { isPlaying = false; isPaused = true; }
+		public void Play() { }
+		public void Pause() { }
 		public void SetParticles(Particle[] particles, int size) { }
 	}
 

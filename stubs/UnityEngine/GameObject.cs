@@ -12,7 +12,6 @@ namespace UnityEngine
 		Transform tf;
 		string tagName = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -88,7 +87,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Host.Message(new List<GameObject> { this }, methodName, value, options); }
 		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{

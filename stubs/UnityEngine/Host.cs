@@ -48,7 +48,6 @@ namespace UnityEngine
 			log.Clear();
 			building = null;
 			inFrame = inLoad = false;
-			Application.loadedLevel = -1;
 			Application.loadedLevelName = "";
 			Time.Reset();
 			Input.Reset();
@@ -409,7 +408,6 @@ namespace UnityEngine
 					{
 						foreach (GameObject go in objects.ToArray())
 							if (!go.destroyed && go.transform.parent == null && !go.keep && !go.prefabRoot) DestroyNow(go);
-						Application.loadedLevel = load.index;
 						Application.loadedLevelName = scenes[load.index].Key;
 					}
 					building = new List<GameObject>();

@@ -2,14 +2,13 @@
 // reads them with Unity's getters. Button down/up edges are worked out at the start of each frame.
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended }
 
 	public struct Touch
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}

@@ -8,13 +8,11 @@ namespace UnityEngine
 		public const float PI = (float)Math.PI;
 		public const float Infinity = float.PositiveInfinity;
 		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int i) { return Math.Abs(i); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
@@ -52,11 +50,7 @@ namespace UnityEngine
 
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-		}
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
+			float maxSpeed = Infinity, deltaTime = Time.deltaTime;
 			smoothTime = Max(0.0001f, smoothTime);
 			float omega = 2f / smoothTime;
 			float x = omega * deltaTime;

@@ -6,9 +6,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
+	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2 }
+	public enum RigidbodyInterpolation { None, Interpolate }
+	public enum CollisionDetectionMode { Discrete }
 
 	public struct LayerMask
 	{
@@ -78,7 +78,6 @@ namespace UnityEngine
 			switch (mode)
 			{
 				case ForceMode.Force: return force * (Time.fixedDeltaTime / mass);
-				case ForceMode.Acceleration: return force * Time.fixedDeltaTime;
 				case ForceMode.Impulse: return force / mass;
 				default: return force;
 			}

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's PlayerPrefs: int/float/string values kept in a JSON file at PlayerPrefs.filePath
+// Stand-in for UnityEngine's PlayerPrefs: int/string values kept in a JSON file at PlayerPrefs.filePath
 // (default: env UNITY_PLAYERPREFS, else PlayerPrefs.json in the current directory), read lazily, written on every
 // change so that a later run reads the same values.
 using System;
@@ -13,7 +13,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 
@@ -44,22 +43,18 @@ namespace UnityEngine
 		static void DeleteFrom(string key)
 		{
 			Data.ints.Remove(key);
-			Data.floats.Remove(key);
 			Data.strings.Remove(key);
 		}
 
 		public static void SetInt(string key, int value) { Put(Data.ints, key, value); }
-		public static void SetFloat(string key, float value) { Put(Data.floats, key, value); }
 		public static void SetString(string key, string value) { Put(Data.strings, key, value); }
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { int v; return Data.ints.TryGetValue(key, out v) ? v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { float v; return Data.floats.TryGetValue(key, out v) ? v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { string v; return Data.strings.TryGetValue(key, out v) ? v : defaultValue; }
 
-		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
+		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.strings.ContainsKey(key); }
 
 		public static void DeleteKey(string key)
 		{

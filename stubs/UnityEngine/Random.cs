@@ -1,12 +1,9 @@
-// Stand-in for UnityEngine's Random: seedable pseudo-random values (int Range excludes max, float Range includes it).
+// Stand-in for UnityEngine's Random: pseudo-random values (int Range excludes max, float Range includes it).
 namespace UnityEngine
 {
 	public static class Random
 	{
 		static System.Random rng = new System.Random();
-		static int s;
-
-		public static int seed { get { return s; } set { s = value; rng = new System.Random(value); } }
 
 		public static float value { get { return (float)(rng.Next(0, 16777217) / 16777216.0); } }
 

@@ -9,7 +9,7 @@ namespace UnityEngine
 
 	public enum iPhoneGeneration
 	{
-		Unknown = 0, iPhone3GS = 3, iPodTouch3Gen = 6, iPhone4 = 8, iPodTouch4Gen = 9, iPad2Gen = 10, iPhone4S = 11,
+		iPhone3GS = 3, iPodTouch3Gen = 6, iPhone4 = 8, iPodTouch4Gen = 9, iPad2Gen = 10, iPhone4S = 11,
 		iPhone5 = 13, iPodTouch5Gen = 14
 	}
 
@@ -40,10 +40,7 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		static int level = 2;
-
-		public static int GetQualityLevel() { return level; }
-		public static void SetQualityLevel(int index) { level = index; }
+		public static void SetQualityLevel(int index) { }
 	}
 
 	public static class RenderSettings
