@@ -334,7 +334,7 @@ public class LevelJobTests
 	}
 
 	[Fact]
-	public void J20_TutorialScreen()
+	public void TutorialScreenShowsTheLevelsTextureBeforeTheBallsCome()
 	{
 		Fresh.Restart();
 		PlayerPrefsWrapper.SetIntSecure("unlockedLevel1", 3);
