@@ -229,6 +229,8 @@ public class ServiceJobTests
 		Assert.InRange(knock.pitch, 0.9f, 1.1f);
 		Assert.False(knock.isPlaying);
 		Assert.True(Player.WaitFor(() => knock.isPlaying, 1), "the delayed knock did not sound");
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>(),
+			s => s.name == "One shot audio" && s.clip == knock.clip); // played once, by the can's own source
 
 		for (int i = 0; i < 3; i++)
 			Fresh.Throw();
