@@ -25,10 +25,13 @@ public static class Player
 		throw new InvalidOperationException("no " + type + " button on the " + MenuManager.instance.currentMenu.menuType + " menu");
 	}
 
-	// A tap on a menu button where the menu's camera shows it.
+	// A tap on a menu button where the menu's camera shows it; a button off the screen can't be tapped.
 	public static void Tap(MenuButton button)
 	{
 		Camera cam = MenuManager.isGame ? MenuManager.instance.guiCamera.camera : Camera.main;
+		Vector2 p = ScreenPoint(cam, button.transform.position);
+		if (p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height)
+			throw new InvalidOperationException(button.name + " is off the screen");
 		Swipe(button.gameObject, cam, Vector2.zero, 0);
 	}
 
@@ -71,7 +74,8 @@ public static class Player
 	{
 		Vector3 v = (other.rigidbody ? other.rigidbody.velocity : Vector3.zero) - (self.rigidbody ? self.rigidbody.velocity : Vector3.zero);
 		return new Collision { gameObject = other, collider = other.collider, rigidbody = other.rigidbody, transform = other.transform,
-			relativeVelocity = v, contacts = new[] { new ContactPoint { point = point, normal = (self.transform.position - point).normalized } } };
+			relativeVelocity = v, contacts = new[] { new ContactPoint { point = point, normal = (self.transform.position - point).normalized,
+			otherCollider = other.collider } } };
 	}
 
 	// A body leaves a trigger volume (e.g. a thrown ball leaving the shoot area).

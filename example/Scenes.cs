@@ -64,14 +64,16 @@ public static partial class Scenes
 		splash.fadeInSpeed = splash.fadeOutSpeed = 2;
 	}
 
-	// Menu: camera pivot moved by CameraAnimator, fade overlay, light, and MenuManager with its menus as children.
+	// Menu: camera pivot moved by CameraAnimator (the camera behind it tilted, zoomed and shaken by CameraPivotMove), fade
+	// overlay, light, and MenuManager with its menus as children.
 	static void BuildMenu()
 	{
 		GameObject pivot = Go("CameraPivot", null, 0, 0, -5);
 		Add<CameraAnimator>(pivot).anim = Curve();
-		GameObject cam = Go("Main Camera", pivot.transform);
+		GameObject cam = Go("Main Camera", pivot.transform, 0, 0, -4);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
+		Add<CameraPivotMove>(cam).shakeModifier = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.1f, 1), new Keyframe(1, 0));
 		FadeCamera(null);
 
 		GameObject lightGo = Go("MenuLight");

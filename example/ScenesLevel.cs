@@ -51,8 +51,13 @@ public static partial class Scenes
 		g.canCollisionAudio.pitchMax = 1.1f;
 		g.canCollisionAudio.startDelayMin = 0.1f;
 		g.canCollisionAudio.startDelayMax = 0.2f;
-		// The audience boos a level lost without a can down.
-		g.audienceFailedMissedAudio.audioClips = new[] { new AudioClip { name = "AudienceBoo", length = 3 } };
+		// The audience by outcome: it claps at a new game, cheers a success, oohs at a lost level with one can left, sighs at
+		// another lost level and boos one lost without a can down.
+		string[] audience = { "AudienceClap", "AudienceCheer", "AudienceCheerLastCan", "AudienceOhh", "AudienceSigh", "AudienceBoo" };
+		CustomAudioSourceData[] reactions = { g.audienceStartGameAudio, g.audienceSuccessAudio, g.audienceSuccessLastCanAudio,
+			g.audienceThrowFailedAudio, g.audienceFailedAudio, g.audienceFailedMissedAudio };
+		for (int i = 0; i < reactions.Length; i++)
+			reactions[i].audioClips = new[] { new AudioClip { name = audience[i], length = 3 } };
 
 		g.ballUpgrades = new ShopItem[5];
 		for (int i = 0; i < g.ballUpgrades.Length; i++)
@@ -121,6 +126,9 @@ public static partial class Scenes
 		mm.scoreToBeatValue = Text("Value", rival);
 		mm.scoreMyBest = Text("Best", rival);
 		mm.scoreToBeatAvatar = Mesh(Go("Avatar", rival));
+		// The endless game's new-record banner, shown once the run beats the best.
+		mm.newRecord = Mesh(Go("NewRecord", hud, 0, 2.8f)).gameObject;
+		mm.newRecord.SetActive(false);
 
 		MenuObject pause = Menu("Pause", root.transform, MenuType.GUIPause);
 		GuiPause gp = Add<GuiPause>(pause.gameObject);
@@ -182,7 +190,8 @@ public static partial class Scenes
 		Button("Quit", failed.transform, ButtonType.Quit, 0, null, -1, -2);
 		Button("Restart", failed.transform, ButtonType.Restart, 0, null, 1, -2);
 
-		// The endless game's end screen (tag "classic", handled as a success screen): the run's score, then a new best.
+		// The endless game's end screen (tag "classic", handled as a success screen): the run's score, then a new best;
+		// Quit or Restart (a new run).
 		MenuObject classic = Menu("Classic", root.transform, MenuType.GUISuccess, 60);
 		classic.gameObject.tag = "classic";
 		classic.gameObject.AddComponent<AudioSource>();
@@ -198,6 +207,9 @@ public static partial class Scenes
 		c.toBeatScoreText = Text("Value", toBeat);
 		c.scoreToBeatAvatar = Mesh(Go("Avatar", toBeat));
 		c.slideChallengeAnimation = Go("Challenge", classic.transform, 0, -4).AddComponent<Animation>();
+		navi = (c.slideNaviAnimation = Go("Navi", classic.transform, 0, -2.5f).AddComponent<Animation>()).transform;
+		Button("Quit", navi, ButtonType.Quit, 0, null, -1);
+		Button("Restart", navi, ButtonType.Restart, 0, null, 1);
 
 		// The announcement of a world or endless game a success opened (icon, name); Back goes on as the tapped button would.
 		MenuObject unlocked = mm.congratulationsMenu = Menu("Congratulations", root.transform, MenuType.GUIUnlocked, 80);

@@ -120,9 +120,11 @@ public class Ball : DynamicObject
 		return powershot;
 	}
 
+	// A ball that left the shoot area no longer counts for the balls bonus, and pops no score.
 	public void PopupScore(float delay)
 	{
-		Invoke("ShowScorePopup", delay);
+		if(!removed)
+			Invoke("ShowScorePopup", delay);
 	}
 
 	// A lost toxic ball is counted once, here, and not again when it leaves the shoot area.

@@ -75,6 +75,7 @@ public class LevelSpawner : MonoBehaviour
     			
 	    		GameStatusSingleplayer.instance.ResetEndlessLoop();
     			idx = 0;    			
+    			GameSettings.instance.selectedLevel = 0;
 	    	}
 	    	levelName = customLevels[idx];
 	    }

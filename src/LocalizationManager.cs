@@ -62,6 +62,8 @@ public class LocalizationManager : MonoBehaviour
 		{
 			chars.UnionWith(row[language]);
 		}
-		font.RequestCharactersInTexture(string.Concat(chars));
+		char[] all = new char[chars.Count];
+		chars.CopyTo(all);
+		font.RequestCharactersInTexture(new string(all));
 	}
 }

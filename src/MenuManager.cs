@@ -1416,7 +1416,7 @@ public class MenuManager : MonoBehaviour
             }
             else
             {
-                if (s_level >= levelsNum)
+                if (s_level >= levelsNum && !GameSettings.instance.customClassicLevels)
                 {
                     GameSettings.instance.selectedLevel = -1;
                 }

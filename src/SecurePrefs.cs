@@ -11,7 +11,7 @@ using System.Text;
 /// </summary>
 public static class SecurePrefs
 {
-	private static readonly byte[] secret = Encoding.UTF8.GetBytes("c4n-kn0ck3r-s4v3");
+	private static readonly byte[] secret = Encoding.UTF8.GetBytes("pr3fs-ch3ck-k3y1");
 
 	private static byte[] Xor(byte[] data)
 	{
@@ -36,8 +36,8 @@ public static class SecurePrefs
 
 	private static string Check(string name, string payload)
 	{
-		byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(name + "|" + payload + "|" + Encoding.UTF8.GetString(secret)));
-		return Convert.ToHexString(hash, 0, 8);
+		byte[] hash = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(name + "|" + payload + "|" + Encoding.UTF8.GetString(secret)));
+		return BitConverter.ToString(hash, 0, 8).Replace("-", string.Empty);
 	}
 
 	public static string Pack(string name, string value)

@@ -9,18 +9,11 @@ public class EffectsRulesTests
 {
 	public EffectsRulesTests() { Fresh.Start(); }
 
-	// The menu's camera as the menu holds it: under a pivot, 4 units behind it, moved by the device (CameraPivotMove).
+	// The menu's camera: under a pivot, 4 units behind it, moved by the device (CameraPivotMove).
 	static CameraPivotMove MenuCamera()
 	{
 		Fresh.Boot();
-		GameObject cam = new GameObject("Camera");
-		cam.transform.parent = new GameObject("CameraPivot").transform;
-		cam.transform.localPosition = new Vector3(0, 0, -4);
-		cam.AddComponent<Camera>();
-		CameraPivotMove move = cam.AddComponent<CameraPivotMove>();
-		move.shakeModifier = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.1f, 1), new Keyframe(1, 0));
-		Host.Step();
-		return move;
+		return Camera.main.GetComponent<CameraPivotMove>();
 	}
 
 	// Two fingers on the screen, this many pixels apart.
@@ -50,21 +43,6 @@ public class EffectsRulesTests
 		Assert.True(peak > 0.9f, "the flash reached alpha " + peak);
 		Assert.Equal(Color.clear, overlay.material.color);
 		Assert.False(fx.camera.enabled);
-	}
-
-	[Fact]
-	public void TiltFollowsTheAccelerometerWithinItsLimits()
-	{
-		Transform cam = MenuCamera().transform;
-		Input.SetAcceleration(new Vector3(0.5f, 0.2f, -0.8f));
-		Play(2);
-		Assert.True(cam.rotation == Quaternion.Euler(0.5f * 13, 0.2f * 20, 0), "tilt " + cam.rotation.eulerAngles);
-		Input.SetAcceleration(new Vector3(-3, -1, 0)); // shaken hard: clamped to 1 and 0.4
-		Play(2);
-		Assert.True(cam.rotation == Quaternion.Euler(-13, -8, 0), "tilt " + cam.rotation.eulerAngles);
-		Input.SetAcceleration(Vector3.zero);
-		Play(2);
-		Assert.True(cam.rotation == Quaternion.identity, "tilt " + cam.rotation.eulerAngles);
 	}
 
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Rules of the level session's screens, each played from a fresh device.
+// Rules of the level session's screens and its audience, each played from a fresh device.
 public class GameplayRulesTests
 {
 	public GameplayRulesTests()
@@ -32,6 +32,28 @@ public class GameplayRulesTests
 		Assert.True(screen.scoreToBeatAvatar.material.mainTexture);
 		Assert.True(hudPhoto);
 		Assert.Equal(hudPhoto, MenuManager.instance.scoreToBeatAvatar.material.mainTexture);
+		Fresh.NoExceptions();
+	}
+
+	// A lost level's audience: an "ooh" (and an achievement) with one can left standing, a sigh with more left.
+	[Fact]
+	public void AudienceOohsAtALevelLostByOneCanAndSighsAtOneLostByMore()
+	{
+		Fresh.Boot();
+		GameStatusSingleplayer game = Fresh.EnterLevel();
+		AudioSource audience = game.transform.Find("audience_addon").audio;
+		foreach (int left in new[] { 1, 2 })
+		{
+			Fresh.Knock(Fresh.Throw(), Fresh.RequiredCans().Skip(left).ToArray());
+			Fresh.Throw();
+			Fresh.Throw();
+			Fresh.Wait(MenuType.GUIFailed);
+			Assert.Equal(left == 1 ? "AudienceOhh" : "AudienceSigh", audience.clip.name);
+			Assert.True(GameCenterBinding.achievements.ContainsKey("CK3_G4"));
+			Player.Tap(Player.Button(ButtonType.Restart));
+			Assert.True(Player.WaitFor(() => MenuManager.instance && MenuManager.instance.IsInputEnabled() && game.GetBallsOnPlatform() == 3, 30),
+				"the level did not restart");
+		}
 		Fresh.NoExceptions();
 	}
 }

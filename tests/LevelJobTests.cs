@@ -121,6 +121,9 @@ public class LevelJobTests
 		GameStatusSingleplayer game = Fresh.WinLevel();
 		GuiSuccess screen = Current.GetComponent<GuiSuccess>();
 		Assert.True(game.isFinished);
+		// A "+1000" popup for each ball the balls bonus counts: the two left on the platform, not the thrown one.
+		Assert.Equal(2, game.GetBalls());
+		Assert.Equal(2, All<TextMesh>().Count(t => t.name == "ScorePopup(Clone)" && t.text == "+1000"));
 		Assert.Equal(Settings.GetLevelScore(0).ToString(), screen.totalScoreText.text);
 		Assert.Equal(game.levelConfig.CheckStars(Settings.GetLevelScore(0)), Settings.GetLevelStars(0));
 		Assert.True(Player.WaitFor(() => screen.stars.Count(s => s.on.gameObject.activeSelf) == Settings.GetLevelStars(0), 3), "stars not shown");

@@ -33,23 +33,40 @@ public class ServiceJobTests
 		Assert.Equal(5, game.GetBalls());
 		Assert.Equal(6, Fresh.RequiredCans().Length);
 
-		// Strikes: W1_01 then W1_02 cleared with one ball each, each raising the multiplier; the levels cycle back to W1_01.
-		Fresh.Knock(Fresh.Throw(), Fresh.RequiredCans());
-		LevelStarts(3);
-		Assert.Equal((6, 2, 5), (game.cansClassic, game.scoreMultiplier, game.GetBalls()));
-		Fresh.Knock(Fresh.Throw(), Fresh.RequiredCans());
-		LevelStarts(6);
-		Assert.Equal((12, 3, 5), (game.cansClassic, game.scoreMultiplier, game.GetBalls()));
+		// Strikes: W1_01 (6 cans) and W1_02 (3) in the list's order, each cleared with one ball and raising the multiplier.
+		// Each pass through the list is a loop: its timer starts again, and the second one is an achievement.
+		int score = 0;
+		for (int level = 1; level <= 4; level++)
+		{
+			float timer = game.endlessLoopTimer;
+			score += Fresh.Knock(Fresh.Throw(), Fresh.RequiredCans()) * game.scoreMultiplier;
+			Assert.True(MenuManager.instance.newRecord.activeSelf, "no new-record banner");
+			LevelStarts(level % 2 == 1 ? 3 : 6);
+			Assert.Equal((score, level + 1, 5, level / 2), (game.cansClassic, game.scoreMultiplier, game.GetBalls(), game.endlessLoop));
+			Assert.Equal(level % 2 == 0, game.endlessLoopTimer > timer);
+			Assert.Equal(level == 4, GameCenterBinding.achievements.ContainsKey("CK3_EL1"));
+		}
 
 		while (game.GetBalls() > 0)
 			Fresh.Throw();
 		Fresh.Wait(MenuType.GUISuccess);
 		GuiClassicFinished screen = Current.GetComponent<GuiClassicFinished>();
 		Assert.NotNull(screen);
-		Assert.True(Player.WaitFor(() => screen.hiscoreIcon.activeSelf && screen.bestScoreText.text == "12", 5), "no new record shown");
-		Assert.Equal("12", screen.totalScoreText.text);
-		Assert.Equal(12, Settings.GetScoreClassic());
-		Assert.Contains(GameCenterBinding.scores, s => s.category == "CK3_ScoreClassic1" && s.value == 12);
+		Assert.True(Player.WaitFor(() => screen.hiscoreIcon.activeSelf && screen.bestScoreText.text == "42", 5), "no new record shown");
+		Assert.Equal("42", screen.totalScoreText.text);
+		Assert.Equal(42, Settings.GetScoreClassic());
+		Assert.Contains(GameCenterBinding.scores, s => s.category == "CK3_ScoreClassic1" && s.value == 42);
+
+		// Restart: a new run with 5 balls at the list's first level; Quit from its end screen goes back to the menu.
+		Player.Tap(Player.Button(ButtonType.Restart));
+		LevelStarts(6);
+		game = GameStatusSingleplayer.instance;
+		Assert.Equal((0, 1, 5), (game.cansClassic, game.scoreMultiplier, game.GetBalls()));
+		while (game.GetBalls() > 0)
+			Fresh.Throw();
+		Fresh.Wait(MenuType.GUISuccess);
+		Player.Tap(Player.Button(ButtonType.Quit));
+		Fresh.Wait(MenuType.SelectWorld);
 		Fresh.NoExceptions();
 	}
 
@@ -202,6 +219,15 @@ public class ServiceJobTests
 	{
 		iPhoneSettings.generation = iPhoneGeneration.iPhone4; // a device the game lists as low-end
 		Fresh.Boot();
+		// The menu's camera follows the device's tilt, within its limits.
+		Transform cam = Camera.main.transform;
+		Input.SetAcceleration(new Vector3(0.5f, 0.2f, -0.8f));
+		Host.Run(2);
+		Assert.True(cam.rotation == Quaternion.Euler(0.5f * 13, 0.2f * 20, 0), "tilt " + cam.rotation.eulerAngles);
+		Input.SetAcceleration(new Vector3(-3, -1, 0)); // shaken hard: clamped to 1 and 0.4
+		Host.Run(2);
+		Assert.True(cam.rotation == Quaternion.Euler(-13, -8, 0), "tilt " + cam.rotation.eulerAngles);
+
 		Assert.False(GameSettings.hiendDevice);
 		Assert.False(QualityManager.selected.backgroundParticles || QualityManager.selected.renderShadows || QualityManager.selected.animateSceneLights);
 		Fresh.EnterLevel();
@@ -232,11 +258,11 @@ public class ServiceJobTests
 		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>(),
 			s => s.name == "One shot audio" && s.clip == knock.clip); // played once, by the can's own source
 
+		AudioSource audience = game.transform.Find("audience_addon").audio;
+		Assert.Equal("AudienceClap", audience.clip.name); // the new game's welcome
 		for (int i = 0; i < 3; i++)
 			Fresh.Throw();
-		AudioSource audience = game.transform.Find("audience_addon").audio;
-		Assert.True(Player.WaitFor(() => audience.isPlaying, 10), "the audience did not react");
-		Assert.Equal("AudienceBoo", audience.clip.name);
+		Assert.True(Player.WaitFor(() => audience.isPlaying && audience.clip.name == "AudienceBoo", 10), "the audience did not boo");
 		Fresh.NoExceptions();
 	}
 }
