@@ -25,20 +25,20 @@ public static class Player
 		throw new InvalidOperationException("no " + type + " button on the " + MenuManager.instance.currentMenu.menuType + " menu");
 	}
 
-	// A tap on a menu button where the menu's camera shows it; a button off the screen can't be tapped.
+	// A tap on a menu button where the menu's camera shows it.
 	public static void Tap(MenuButton button)
 	{
 		Camera cam = MenuManager.isGame ? MenuManager.instance.guiCamera.camera : Camera.main;
-		Vector2 p = ScreenPoint(cam, button.transform.position);
-		if (p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height)
-			throw new InvalidOperationException(button.name + " is off the screen");
 		Swipe(button.gameObject, cam, Vector2.zero, 0);
 	}
 
-	// Touch the object where the camera shows it, move the finger by delta (pixels) over the given frames, lift it.
+	// Touch the object where the camera shows it, move the finger by delta (pixels) over the given frames, lift it; an object
+	// off the screen can't be touched.
 	public static void Swipe(GameObject target, Camera cam, Vector2 delta, int frames)
 	{
 		Vector2 start = ScreenPoint(cam, target.transform.position);
+		if (start.x < 0 || start.y < 0 || start.x > Screen.width || start.y > Screen.height)
+			throw new InvalidOperationException(target.name + " is off the screen");
 		Finger(start, TouchPhase.Began, Vector2.zero);
 		for (int i = 1; i <= frames; i++)
 			Finger(start + delta * i / frames, TouchPhase.Moved, delta / frames);
