@@ -222,6 +222,7 @@ public static partial class Scenes
 		gc.unlockEndless = Go("Endless", gc.pivot.transform);
 		gc.endlessIcon = Mesh(Go("Icon", gc.unlockEndless.transform));
 		gc.unlockEndlessNameText = Go("Name", gc.unlockEndless.transform, 0, -1).AddComponent<TextMesh>();
+		gc.unlockComingSoon = Go("ComingSoon", gc.pivot.transform);
 		Button("Back", unlocked.transform, ButtonType.Back, 0, null, 0, -2);
 		mm.menuShadowProjector = Go("MenuShadowProjector", root.transform);
 		mm.menuShadowProjector.SetActive(false);

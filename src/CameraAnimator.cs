@@ -61,6 +61,8 @@ public class CameraAnimator : MonoBehaviour
             this.targetPosition.z = -5f;
             this.targetPosition += offset;
             base.transform.position = this.targetPosition;
+            base.transform.rotation = Quaternion.Euler(rotation);
+            this.onFinish = callback;
             this.Finish();
         }
         else
@@ -102,6 +104,7 @@ public class CameraAnimator : MonoBehaviour
         num = this.anim.Evaluate(num);
         Vector3 vector = Vector3.Lerp(this.startPosition, this.targetPosition, num);
         base.transform.position = vector;
+        base.transform.rotation = Quaternion.Slerp(this.startRotation, this.targetRotation, num);
     }
 
     public void ResetCallback()

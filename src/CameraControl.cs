@@ -53,6 +53,19 @@ public class CameraControl : MonoBehaviour
         base.enabled = false;
     }
 
+    private void OnDestroy()
+    {
+        // Releases what Start made: the capture and blur targets and both materials.
+        if (this.renderTexture)
+        {
+            Destroy(this.renderTexture);
+            Destroy(this.renderTextureTemp);
+            Destroy(this.renderTextureBlured);
+            Destroy(this.blendMaterial);
+            Destroy(this.blurMaterial);
+        }
+    }
+
     /// <summary>
     /// Shows the blur at once with full alpha and no fade.
     /// </summary>

@@ -49,10 +49,11 @@ public class CameraFX : MonoBehaviour
             targetColor = startColor;
             targetAmbient = currentAmbient = startAmbient = 1f;
             ambientColor = RenderSettings.ambientLight;
-            // Infinite start time keeps UpdateFade from running until a fade sets a real start
-            // time.
+            // Infinite start times keep UpdateFade and UpdateFadeAmbient from running until a fade
+            // sets a real start time.
             timer = float.PositiveInfinity;
             startTime = double.PositiveInfinity;
+            startTimeAmbient = double.PositiveInfinity;
         }
         else
         {
@@ -109,9 +110,9 @@ public class CameraFX : MonoBehaviour
     private void UpdateFadeAmbient(double time)
     {
         float num = (float)(time - startTimeAmbient);
-        // Compares elapsed seconds against an absolute start time plus duration, so the window
-        // check depends on realtimeSinceStartup, not only on fadeTimeAmbient.
-        if ((startTimeAmbient < time) && (num <= (startTimeAmbient + fadeTimeAmbient)))
+        // Runs from the start time until the first frame past fadeTimeAmbient, which lands on the
+        // target and ends the fade.
+        if (startTimeAmbient < time)
         {
             float t = Mathf.Clamp01(num / fadeTimeAmbient);
             // Negative curve values are clipped to zero so ambient never goes below the start
@@ -121,6 +122,10 @@ public class CameraFX : MonoBehaviour
             Color color = ambientColor * currentAmbient;
             RenderSettings.ambientLight = color;
             MenuLight.instance.backgroundPlane.renderer.material.color = Color.white * currentAmbient;
+            if (num >= fadeTimeAmbient)
+            {
+                startTimeAmbient = double.PositiveInfinity;
+            }
         }
     }
 
@@ -201,6 +206,7 @@ public class CameraFX : MonoBehaviour
         timer = 0f;
         fadeTime = time * animFlash.time;
         animCurrent = animFlash.curve;
+        onFadeEnd = null;
         startTime = Time.realtimeSinceStartup;
         fade = true;
         fadeAudio = false;

@@ -50,9 +50,9 @@ public class CustomAudioClip
                 // Index must be inside the array; callers give a random or clamped index.
                 clip = audioClips[index];
             }
-            else
+            else if (audio)
             {
-                // With no clips listed the source's own clip is used, which needs a source.
+                // With no clips listed the source's own clip is used; without a source nothing plays.
                 clip = audio.clip;
             }
             if (clip)

@@ -36,11 +36,11 @@ public class GameCenterWrapper : MonoBehaviour
 		
 		SetupHighscores();
 		
-		// Replaces the list created above; it is null when nothing was saved under "GC_Friends".
-		cachedFriends = GetObject("GC_Friends", typeof(List<GCFriend>)) as List<GCFriend>;
+		// Replaces the list created above when a list was saved under "GC_Friends".
+		cachedFriends = GetObject("GC_Friends", typeof(List<GCFriend>)) as List<GCFriend> ?? cachedFriends;
 		
-		// Can overwrite the dictionary built by SetupHighscores when a saved board is found for
-		// the selected board.
+		// Fills the selected board in the dictionary built by SetupHighscores when its scores were
+		// saved.
 		LoadHiscores();
 		
 		// The OS version is folded into one float, e.g. "6.1.3" gives 6 + 1*0.1 = 6.1; a minor
@@ -253,7 +253,7 @@ public class GameCenterWrapper : MonoBehaviour
 			
 			if(players.Count > 0) {
 				string[] sendPlayers = players.ToArray();
-				GameCenterBinding.issueScoreChallenge(score, 0, boardName, sendPlayers, string.Empty);
+				GameCenterBinding.issueScoreChallenge(score, context, boardName, sendPlayers, message);
 			}			
 			// Recorded even when nobody was challenged, so isChallengeSent reports this score as
 			// sent.
@@ -514,15 +514,15 @@ public class GameCenterWrapper : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The score cache is saved per selected board under "HScores_" plus the name, and nothing is
-	/// saved when no board is selected.
+	/// The selected board's scores are saved under "HScores_" plus its name, and nothing is saved
+	/// when no board is selected or the board has no entry.
 	/// </summary>
 	private void SaveHiscores()
 	{
 		string level = PlayerPrefs.GetString("SelectedBoard");
-		if(level != string.Empty && highScores != null) {
+		if(level != string.Empty && highScores != null && highScores.ContainsKey(level)) {
 			loadedHiscoresName = "HScores_" + level;
-			SetObject(loadedHiscoresName, highScores);
+			SetObject(loadedHiscoresName, highScores[level]);
 		}
 	}
 
@@ -534,7 +534,10 @@ public class GameCenterWrapper : MonoBehaviour
 			// Skips the read when this board's cache is already loaded.
 			if(level != loadedHiscoresName) {
 				loadedHiscoresName = level;
-				highScores = GetObject(loadedHiscoresName, typeof(HighScore[])) as Dictionary<string, HighScore[]>;
+				HighScore[] saved = GetObject(loadedHiscoresName, typeof(HighScore[])) as HighScore[];
+				if(saved != null) {
+					highScores[PlayerPrefs.GetString("SelectedBoard")] = saved;
+				}
 			}
 		}
 	}
@@ -629,7 +632,7 @@ public class GameCenterWrapper : MonoBehaviour
 			
 				// Any bytes in front of the first '<' are cut away, so the stored string starts
 				// with the XML declaration.
-				xmlContent = Encoding.ASCII.GetString(stream.ToArray());
+				xmlContent = Encoding.UTF8.GetString(stream.ToArray());
 				int iErasePos = xmlContent.IndexOfAny(new char[] {'<'});
 				if(iErasePos > 0) {
 					xmlContent = xmlContent.Remove(0, iErasePos);

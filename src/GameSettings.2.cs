@@ -228,11 +228,12 @@ public class GameSettings : MonoBehaviour
 		}
 
 		Time.timeScale = 1.0f;
-		// Awake runs on every copy of this component, so the screen and volume setup above always
-		// runs, but a second copy destroys itself here so only the first survives scene loads. The
-		// event subscriptions below still run on the destroyed copy.
+		// Awake runs on every copy of this component, so the screen setup above always runs, but a
+		// second copy destroys itself here and stops, so only the first survives scene loads and
+		// subscribes to the events below.
 		if( instance ) {
 			DestroyImmediate(gameObject);
+			return;
 		} else {
 			instance = this;
 			DontDestroyOnLoad(gameObject);
@@ -822,6 +823,7 @@ public class GameSettings : MonoBehaviour
 		PlayerPrefsWrapper.SetIntSecure("NotificationsEnabled", enableNotifications);
 		PlayerPrefs.SetInt("EnableSound", enableSound);
 		PlayerPrefs.SetInt("EnableiCloud", 0);
+		useICloud = false;
 		PlayerPrefs.SetInt("EnableMusic", enableMusic);
 		PlayerPrefs.SetInt("NewsVersion", newsIndex);
 		Save(0);

@@ -52,13 +52,18 @@ public class LevelSettings
 	}
 
 	/// <summary>
-	/// Only the device copies are set to zero here; cloud values are left alone.
+	/// The device copies are set to zero here, and the cloud copies too when iCloud is in use.
 	/// </summary>
 	public void Reset()
 	{
 		PlayerPrefsWrapper.SetIntSecure("lvlSc" + name, 0);
 		PlayerPrefsWrapper.SetIntSecure("lvlSt" + name, 0);
 		PlayerPrefsWrapper.SetIntSecure("speedy" + name, 0);
+		if(GameSettings.useICloud) {
+			PlayerPrefsWrapper.SetIntSecureCloud("lvlSc" + name, 0);
+			PlayerPrefsWrapper.SetIntSecureCloud("lvlSt" + name, 0);
+			PlayerPrefsWrapper.SetIntSecureCloud("speedy" + name, 0);
+		}
 		
 		prevScore = score_local = 0;
 		prevStars = stars_local = 0;

@@ -791,7 +791,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 		}
 		else
 		{
-			ballsLevel = Mathf.Clamp(GameSettings.instance.ballsLevel, 0, ballUpgrades.Length);
+			ballsLevel = Mathf.Clamp(GameSettings.instance.ballsLevel, 0, ballUpgrades.Length - 1);
 			new_prefab = ballUpgrades[ballsLevel].prefab;
 		}
 		return new_prefab;
@@ -800,7 +800,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 	public void CreateBalls()
 	{
 		GameObject new_prefab = GetCurrentBallPrefab();
-		ballsLevel = Mathf.Clamp(GameSettings.instance.ballsLevel, 0, ballUpgrades.Length);
+		ballsLevel = Mathf.Clamp(GameSettings.instance.ballsLevel, 0, ballUpgrades.Length - 1);
 		
 		int ballsToSpawn = startBallPositions.Length;
 		// In Classic mode, only as many balls as remain are spawned, up to the number of start
@@ -831,7 +831,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 	public void UpgradeBalls()
 	{
 		GameObject new_prefab = GetCurrentBallPrefab();
-		ballsLevel = Mathf.Clamp(GameSettings.instance.ballsLevel, 0, ballUpgrades.Length);
+		ballsLevel = Mathf.Clamp(GameSettings.instance.ballsLevel, 0, ballUpgrades.Length - 1);
 		
 		for(int i=0; i<objects.Count; i++)
 		{
@@ -875,7 +875,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 	
 	public void UpgradeBall(Ball ball, int powerup_idx)
 	{		
-		int idx = Mathf.Clamp(powerup_idx, 0, ballPowerups.Length);
+		int idx = Mathf.Clamp(powerup_idx, 0, ballPowerups.Length - 1);
 		if(ball)
 		{
 			ball.rigidbody.detectCollisions = false;

@@ -14,7 +14,7 @@ public class GuiCongratulations : MonoBehaviour
 	
 	void OnFadeIn()
 	{
-		// The coming soon plate is not hidden here, so it stays as it was before.
+		unlockComingSoon.SetActive(false);
 		unlockWorld.SetActive(false);
 		unlockEndless.SetActive(false);
 		MenuManager.instance.menuShadowProjector.SetActive(true);
@@ -45,9 +45,7 @@ public class GuiCongratulations : MonoBehaviour
 			{
 				unlockWorldNameText.text = GameSettings.instance.GetFullName(GameStatusSingleplayer.instance.unlockedWorld-1);
 			}
-			// Reads the component from unlockWorldNameText even though the line above checks that
-			// field for null.
-			LocalizationTextMesh locWorldNameText = unlockWorldNameText.gameObject.GetComponent<LocalizationTextMesh>();
+			LocalizationTextMesh locWorldNameText = (unlockWorldNameText != null) ? unlockWorldNameText.gameObject.GetComponent<LocalizationTextMesh>() : null;
 			if(locWorldNameText != null)
 			{
 				locWorldNameText.SetForced(true);

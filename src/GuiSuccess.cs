@@ -311,7 +311,7 @@ public class GuiSuccess : MonoBehaviour
 		// Checkpoint id, e.g. world 0 level 4 gives "Level_1_05".
 		string levelid = "Level_" + (GameSettings.instance.selectedWorld+1) + "_" + (GameSettings.instance.selectedLevel+1).ToString("d2");
 		
-		totalScore = 0;
+		totalScore = targetScore = 0;
 				
 		int levelScoreReal = 0;
 		if(GameStatusSingleplayer.instance)

@@ -16,7 +16,7 @@ public class MenuBkgCameraAnim : MonoBehaviour {
 	void Start () {
 		startPosition = transform.position;
 		mainCamera = Camera.main.transform;
-		startPositionMainCamera = Vector3.zero;
+		startPositionMainCamera = mainCamera.position;
 		
 		if(RenderLayers.instance)
 		{
@@ -46,7 +46,7 @@ public class MenuBkgCameraAnim : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// Movement is measured from the world origin, not the main camera's starting position.
+		// Movement is measured from the main camera's starting position.
 		Vector3 camMove =  mainCamera.position - startPositionMainCamera;
 		transform.position = startPosition + camMove * speed;
 	}

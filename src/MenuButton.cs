@@ -107,6 +107,7 @@ public class MenuButton : MonoBehaviour
 			transform.localPosition = startLocalPosition;
 			transform.rotation = startRotation;
 			detached = false;
+			locked = false;
 		}
 		
 		if(gameObject.active && rigidbody && backupPosition)

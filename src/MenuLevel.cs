@@ -216,12 +216,13 @@ public class MenuLevel : MonoBehaviour {
 
     void SwitchScore() {
 
-        // Cancels pending reveals and shows all earned stars at once.
+        // Cancels pending reveals and shows all earned stars and the speedy badge at once.
         CancelInvoke();
         DisableAllStars();
         for(int i = 0; i < starsNum; i++) {
             stars[i].Toggle(true);
         }
+        speedySticker.renderer.enabled = GameSettings.instance.GetLevelSpeedy(button.intValue - 1);
 
         // A locked tile toggles the mode without a flip, since neither face renders.
         if(button.locked) {

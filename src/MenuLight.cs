@@ -26,7 +26,7 @@ public class MenuLight : MonoBehaviour {
     void Awake() {
         instance = this;
         startPosition = transform.position;
-        // The start intensity is kept so Update can reset the target to it each frame.
+        // The light eases to its start intensity until SetupLight asks for another.
         targetIntensity = startIntensity = light.intensity;
         targetRange = light.range;
         targetColor = light.color;
@@ -50,10 +50,6 @@ public class MenuLight : MonoBehaviour {
             targetPosition = Camera.main.transform.position;
             // The light follows the camera in x and y but stays in the z = 0 plane.
             targetPosition.z = 0f;
-
-            // This overrides every frame any intensity passed to SetupLight, so only colour and
-            // range take effect.
-            targetIntensity = startIntensity;
 
             transform.position = targetPosition;
 

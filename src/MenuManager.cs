@@ -275,13 +275,11 @@ public class MenuManager : MonoBehaviour
             GameCenterWrapper.EventUpdateScoreToBeat -= EvUpdateScoreToBeat;
         }
 
-        if (PlayerPrefsWrapper.GetIntSecure("NotificationsEnabled", 0) == 0)
-        {
-           EtceteraManager.urbanAirshipRegistrationSucceededEvent -= EvUrbanAirshipRegistrationSucceeded;
-           EtceteraManager.urbanAirshipRegistrationFailedEvent -= EvurbanAirshipRegistrationFailed;
-           EtceteraManager.remoteRegistrationSucceededEvent -= EvRemoteRegistrationSucceeded;
-           EtceteraManager.remoteRegistrationFailedEvent -= EvRemoteRegistrationFailed;
-        }
+        // Removed whatever the flag is now: a registration may have set it since OnEnable.
+        EtceteraManager.urbanAirshipRegistrationSucceededEvent -= EvUrbanAirshipRegistrationSucceeded;
+        EtceteraManager.urbanAirshipRegistrationFailedEvent -= EvurbanAirshipRegistrationFailed;
+        EtceteraManager.remoteRegistrationSucceededEvent -= EvRemoteRegistrationSucceeded;
+        EtceteraManager.remoteRegistrationFailedEvent -= EvRemoteRegistrationFailed;
         EtceteraManager.alertButtonClickedEvent -= EvAlertButtonClicked;
         instance = null;
         CancelInvoke();
@@ -391,7 +389,7 @@ public class MenuManager : MonoBehaviour
 
                     if ((button == buttonPressed && button.handleTouch == HandleTouch.Released && distance < 50) || button.handleTouch == HandleTouch.ReleasedSpecial)
                     {
-                        if (buttonPressed.locked)
+                        if (button.locked)
                         {
                             AudioSource.PlayClipAtPoint(lockedSfx, Vector3.zero);
                         }

@@ -70,8 +70,8 @@ public class MenuObject : MonoBehaviour {
 
 	public void ShowPlates(bool show) {
 		foreach(GameObject pivot in this.pivots) {
-			if(pivot && pivot.activeSelf == false) {
-				pivot.SetActive(true);
+			if(pivot && pivot.activeSelf != show) {
+				pivot.SetActive(show);
 			}
 		}
 	}

@@ -82,13 +82,15 @@ public class MenuOption : MonoBehaviour {
 				
 			case OptionType.Facebook:
 				// Social options are read back from the live login state on every fade in,
-				// replacing the saved flag.
+				// replacing the saved flag, and their icons follow.
 				on = FacebookBinding.isSessionValid();
+				UpdateOption();
 			break;
 			
 			case OptionType.Twitter:
 				print ("OptionType.Twitter");
 				on = TwitterBinding.isLoggedIn();
+				UpdateOption();
 			break;
 
 		}

@@ -115,7 +115,7 @@ public class MenuSlider : MonoBehaviour {
 				
 				grabPoint = hit.point;
 				// Slot under the camera at grab time; later selections stay within one slot of it.
-				activeSlot = Mathf.RoundToInt((guiCamera.transform.position.x - startPosition.x) / step);
+				activeSlot = Mathf.RoundToInt((guiCamera.transform.position.x - localMenu.GetOffset().x - startPosition.x) / step);
 				speed = Vector2.zero;
 				grabbed = true;
 			}

@@ -54,11 +54,14 @@ public class PadlockChainShake : MonoBehaviour {
 		Vector3 pos = transform.position;
 		
 		timer = timer - Time.deltaTime;
+		// The last call, with the timer run out, puts the objects back on their start positions.
+		float blend = 1.0f;
 		
 		if(timer > 0.0f)
 		{
 			shake = Vector3.Scale(amplitude,Random.insideUnitSphere);
 			shake *= shakeModifier.Evaluate(time);
+			blend = 0.5f;
 		}
 		
 		if(objects.Length > 0)
@@ -69,7 +72,7 @@ public class PadlockChainShake : MonoBehaviour {
 				{
 					pos = startPositions[i] + (objects[i].transform.rotation * shake) ;
 					
-					objects[i].transform.position = Vector3.Lerp(objects[i].transform.position,pos,0.5f);
+					objects[i].transform.position = Vector3.Lerp(objects[i].transform.position,pos,blend);
 				}
 			}
 			else
@@ -78,7 +81,7 @@ public class PadlockChainShake : MonoBehaviour {
 				{
 					pos = startPositions[i] + shake;
 					
-					objects[i].transform.position = Vector3.Lerp(objects[i].transform.position,pos,0.5f);
+					objects[i].transform.position = Vector3.Lerp(objects[i].transform.position,pos,blend);
 				}
 			}
 		}
@@ -93,7 +96,7 @@ public class PadlockChainShake : MonoBehaviour {
 				pos = startPosition + shake;
 			}
 			
-			transform.position = Vector3.Lerp(transform.position,pos,0.5f);
+			transform.position = Vector3.Lerp(transform.position,pos,blend);
 		}
 	}
 	

@@ -104,6 +104,18 @@ public class ShadowProjector : MonoBehaviour
 		GetComponent<Camera>().SetReplacementShader(simpleShader, "RenderType");
 	}
 
+	void OnDestroy()
+	{
+		// Releases what Start made: the render targets and the blur material's copy.
+		if (renderTexture)
+		{
+			Destroy(renderTexture);
+			Destroy(tempTexture);
+			Destroy(shadowTexture);
+			Destroy(blurMaterial);
+		}
+	}
+
 	void Update()
 	{
 		// The camera renders only while the method is not Off and either the lightmap has not

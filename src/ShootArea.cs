@@ -28,8 +28,8 @@ public class ShootArea : MonoBehaviour
 		rightBarrier.transform.position = pos;
 
 		pos = ballSpawnPoint.transform.position;
-		// The spawn point shifts by the scale itself, so 1 unit at 4:3.
-		pos.x += scale;
+		// The spawn point scales with the barriers, so it stays where it is at 4:3 and in the middle.
+		pos.x *= scale;
 		ballSpawnPoint.transform.position = pos;
 	}	
 	

@@ -60,7 +60,7 @@ public class Tasma2 : MonoBehaviour {
         }
         if(wheels != null && wheels.Length > 0) {
 			// Degrees per world unit of belt travel, using the wheel's x extent as radius.
-			wheelsAngularSpeed = 57.29578f/(2f*wheels[0].gameObject.renderer.bounds.extents.x);
+			wheelsAngularSpeed = 57.29578f/wheels[0].gameObject.renderer.bounds.extents.x;
 		}
     }
 	

@@ -49,7 +49,7 @@ public class TextureAnimator : MonoBehaviour
 
 				// Maps the 0..1 loop time to a frame: with 4x2 frames, 0.5 gives frame 4, which is
 				// row 1, column 0.
-				int currentFrame = Mathf.RoundToInt(animTime * framesNum);
+				int currentFrame = Mathf.FloorToInt(animTime * framesNum);
 
 				int rowId = currentFrame / columns;
 				int columnId = currentFrame - rowId * columns;
@@ -93,6 +93,15 @@ public class TextureAnimator : MonoBehaviour
 		else
 		{
 			GetMesh();
+		}
+	}
+
+	void OnDestroy()
+	{
+		// The mesh is this renderer's own copy, made when meshFilter.mesh was first read.
+		if (mesh)
+		{
+			Destroy(mesh);
 		}
 	}
 

@@ -66,8 +66,28 @@ namespace UnityEngine
 
 	public class MeshFilter : Component
 	{
-		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+		Mesh shared;
+		bool instanced;
+
+		internal override void OnCloned() { instanced = false; }
+
+		public Mesh sharedMesh { get { return shared; } set { shared = value; instanced = false; } }
+		// as Unity: the first read of .mesh gives this filter its own copy of the shared mesh
+		public Mesh mesh
+		{
+			get
+			{
+				if (!instanced && shared != null)
+				{
+					string name = shared.name;
+					shared = (Mesh)shared.CloneAsset();
+					shared.name = name + " Instance";
+				}
+				instanced = true;
+				return shared;
+			}
+			set { shared = value; instanced = true; }
+		}
 	}
 
 	public class TextMesh : Component

@@ -92,6 +92,22 @@ namespace UnityEngine
 			return q;
 		}
 
+		// Along the shorter arc between a and b, t clamped to 0..1.
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			float dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+			if (dot < 0f)
+			{
+				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+				dot = -dot;
+			}
+			double angle = Math.Acos(Math.Min(dot, 1f)), sin = Math.Sin(angle);
+			float wa = sin < 1e-6 ? 1f - t : (float)(Math.Sin((1f - t) * angle) / sin);
+			float wb = sin < 1e-6 ? t : (float)(Math.Sin(t * angle) / sin);
+			return new Quaternion(wa * a.x + wb * b.x, wa * a.y + wb * b.y, wa * a.z + wb * b.z, wa * a.w + wb * b.w);
+		}
+
 		public static Quaternion Inverse(Quaternion q)
 		{
 			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
