@@ -81,6 +81,10 @@ public static partial class Scenes
 		MenuLight light = Add<MenuLight>(lightGo);
 		light.halo = Go("Halo", lightGo.transform);
 		light.backgroundPlane = Mesh(Go("Background", null, 0, 0, 20));
+		// The background's own camera follows a tenth of the menu camera's travel (MenuBkgCameraAnim).
+		GameObject bkgCam = Go("BackgroundCamera", null, 0, 0, -10);
+		bkgCam.AddComponent<Camera>();
+		Add<MenuBkgCameraAnim>(bkgCam).renderQueue = new GameObject[0];
 
 		GameObject mmGo = Go("MenuManager");
 		AudioSource music = mmGo.AddComponent<AudioSource>();
@@ -242,7 +246,7 @@ public static partial class Scenes
 		w.scoreToBeatIOS = rival.gameObject;
 		w.scoreToBeatAndroid = Go("ScoreToBeatAndroid", p);
 		w.lightColor = Color.white;
-		w.lightIntensity = 1;
+		w.lightIntensity = 1 + i * 0.5f;
 		w.lightRange = 20;
 	}
 

@@ -551,7 +551,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 				scoreTextGlow.text = Mathf.RoundToInt(cansCurrent).ToString();
 			}
 
-			if(GameSettings.instance.ballsLevel != ballsLevel)
+			if(Mathf.Clamp(GameSettings.instance.ballsLevel, 0, ballUpgrades.Length - 1) != ballsLevel)
 			{
 				UpgradeBalls();
 			}

@@ -109,7 +109,7 @@ public class EffectsRulesTests
 		Assert.Empty(Object.FindObjectsOfType(typeof(BloomRenderer)));
 	}
 
-	// TextureAnimator showed every frame one column to the left (columnId - 1), the first one off the sheet.
+	// The 8 frames show in turn through the loop, with none past the last (off the sheet).
 	[Fact]
 	public void TextureFramesAdvanceAcrossTheSheetInOrder()
 	{
@@ -130,7 +130,7 @@ public class EffectsRulesTests
 				shown.Add(quad.uv[0]);
 		}
 		Vector2[] sheet = Enumerable.Range(0, 8).Select(f => new Vector2(f % 4 * 0.25f, f / 4 * 0.5f)).ToArray();
-		Assert.Equal(sheet, shown.Take(8));
+		Assert.Equal(sheet, shown);
 	}
 
 	[Fact]

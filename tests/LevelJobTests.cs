@@ -75,6 +75,8 @@ public class LevelJobTests
 		Assert.Equal(3, game.GetBallsOnPlatform());
 		Assert.All(All<Ball>(), b => Assert.Equal("Ball1(Clone)", b.name));
 		Assert.False(All<CameraFX>()[0].GetComponentInChildren<MeshRenderer>().enabled);
+		ShootArea area = All<ShootArea>()[0];
+		Assert.Equal((area.leftBarrier.transform.position.x + area.rightBarrier.transform.position.x) / 2, area.ballSpawnPoint.transform.position.x, 3);
 		Fresh.NoExceptions();
 	}
 
@@ -216,6 +218,13 @@ public class LevelJobTests
 		Ball heavy = All<Ball>().Single(b => b.name == "HeavyBall(Clone)");
 		Assert.Equal(place, heavy.transform.position);
 		Assert.Equal(4, heavy.level);
+
+		// A saved level at or past the number of upgrades gives the last ball, and the balls are replaced once.
+		Settings.ballsLevel = game.ballUpgrades.Length;
+		Host.Step();
+		Ball last = NextBall();
+		Host.Step();
+		Assert.True(last && last.name == "Ball5(Clone)", "the balls were not replaced once by the last upgrade");
 		Fresh.NoExceptions();
 	}
 

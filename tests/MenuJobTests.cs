@@ -71,9 +71,14 @@ public class MenuJobTests
 	{
 		Fresh.Boot();
 		Win(0, 1000, 3);
+		Transform background = GameObject.Find("BackgroundCamera").transform, cam = Camera.main.transform;
+		Vector3 backgroundAt = background.position, camAt = cam.position;
 		Player.Tap(Player.Button(ButtonType.Play));
 		Settle(MenuType.SelectWorld);
 		AssertCameraAt(Menu.worldSelector);
+		// The background's camera went a tenth of the menu camera's way, and kept its own depth.
+		Assert.True(Vector3.Distance(backgroundAt + (cam.position - camAt) * 0.1f, background.position) < 0.01f
+			&& Mathf.Abs(background.position.z + 10) < 0.01f, "the background camera is at " + background.position);
 		MenuBack home = Menu.worldSelector.slider.homeIcon;
 		Assert.True(home.button.gameObject.activeSelf, "OnFadeIn did not show the home button");
 		Player.Tap(Player.Button(ButtonType.World, 1));
@@ -126,6 +131,7 @@ public class MenuJobTests
 		Assert.True(Player.WaitFor(() => AtWorld(1)), "the dot did not move to world 2");
 		Player.Swipe(worlds[1].stars.gameObject, Camera.main, new Vector2(-300, 0), 6);
 		Assert.True(Player.WaitFor(() => AtWorld(2)), "the drag did not move to world 3");
+		Assert.True(Player.WaitFor(() => Mathf.Abs(MenuLight.instance.light.intensity - 2) < 0.01f, 3), "the light did not take world 3's intensity");
 		Fresh.NoExceptions();
 	}
 

@@ -107,12 +107,32 @@ public class SaveRulesTests
 		Fresh.Boot();
 		Fresh.Option(OptionType.iCloud, true);
 		Settings.SetLevelScore(1, 3000);
+		// A second copy of the settings, in a scene loaded later, wakes and goes.
+		GameObject copy = new GameObject("GameSettings");
+		copy.SetActive(false);
+		copy.AddComponent<GameSettings>().worlds = Settings.worlds;
+		copy.SetActive(true);
 		// B's store arrives while A shows the menu: it has level 1 and lacks A's level 2.
 		File.WriteAllText(P31Prefs.filePath, fromB);
 		P31Prefs.synchronize();
 		Assert.Equal(5000, Settings.GetLevelScore(0));
 		Assert.Equal(5000, PlayerPrefsWrapper.GetIntSecure("lvlSc0101", 0));
 		Assert.Equal(3000, PlayerPrefsWrapper.GetIntSecureCloud("lvlSc0102", 0));
+	}
+
+	// The save reset from the editor's menu (ResetSave) with iCloud on: the cloud's copies go too, and the sync is off.
+	[Fact]
+	public void ResetWithICloudOnLeavesNoProgressToMergeBack()
+	{
+		Fresh.Boot();
+		Fresh.Option(OptionType.iCloud, true);
+		Settings.SetLevelScore(0, 5000);
+		string before = File.ReadAllText(P31Prefs.filePath);
+		Settings.ResetSave();
+		Assert.Equal(0, PlayerPrefsWrapper.GetIntSecureCloud("lvlSc0101", 0));
+		File.WriteAllText(P31Prefs.filePath, before); // the old store comes back from another device
+		P31Prefs.synchronize();
+		Assert.Equal(0, Settings.GetLevelScore(0));
 	}
 
 	[Fact]

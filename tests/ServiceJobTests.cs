@@ -147,11 +147,15 @@ public class ServiceJobTests
 	public void J17_GameCenter()
 	{
 		GameCenterBinding.friends.Add(new GameCenterPlayer { playerId = "G:2", alias = "Rival" });
-		GameCenterBinding.friends.Add(new GameCenterPlayer { playerId = "G:3", alias = "Pal" });
+		GameCenterBinding.friends.Add(new GameCenterPlayer { playerId = "G:3", alias = "Zoë" });
 		GameCenterBinding.scores.Add(new GameCenterScore { category = "CK3_ScoreGlobal", playerId = "G:2", alias = "Rival", value = 9000 });
 		PlayerPrefsWrapper.SetIntSecure("lvlSc0101", 5000);
+		PlayerPrefs.SetString("SelectedBoard", "CK3_ScoreGlobal"); // the board picked in an earlier run
 		Fresh.Boot();
 		Assert.True(GameCenterBinding.signedIn);
+		// The friends and the selected board's scores are cached as they came.
+		Assert.Contains(((List<GCFriend>)GameCenterWrapper.GetObject("GC_Friends", typeof(List<GCFriend>))), f => f.alias == "Zoë");
+		Assert.Equal("Rival", ((HighScore[])GameCenterWrapper.GetObject("HScores_CK3_ScoreGlobal", typeof(HighScore[])))[0].alias);
 		Player.Tap(Player.Button(ButtonType.Achievements));
 		Player.Tap(Player.Button(ButtonType.Leaderboards));
 		Assert.Equal(new[] { "achievements", "leaderboard CK3_ScoreGlobal" }, GameCenterBinding.shown);
@@ -168,6 +172,12 @@ public class ServiceJobTests
 		Assert.Equal(new[] { "G:3" }, challenge.playerIds);
 		Assert.True(GameCenterWrapper.instance.isChallengeSent(5000, "CK3_ScoreGlobal"));
 		Assert.True(info.challengeButton.locked);
+		Fresh.NoExceptions();
+
+		// Launched again, the same player signs in over the cached board.
+		Fresh.Restart();
+		Fresh.Boot();
+		Assert.Equal("Rival", GameCenterWrapper.instance.GetHiscoreToBeat("CK3_ScoreGlobal", 5000).alias);
 		Fresh.NoExceptions();
 	}
 
