@@ -275,7 +275,7 @@ public class MenuManager : MonoBehaviour
             GameCenterWrapper.EventUpdateScoreToBeat -= EvUpdateScoreToBeat;
         }
 
-        // Removed whatever the flag is now: a registration may have set it since OnEnable.
+        // Removed whatever the flag says now: a registration may have set it after OnEnable subscribed.
         EtceteraManager.urbanAirshipRegistrationSucceededEvent -= EvUrbanAirshipRegistrationSucceeded;
         EtceteraManager.urbanAirshipRegistrationFailedEvent -= EvurbanAirshipRegistrationFailed;
         EtceteraManager.remoteRegistrationSucceededEvent -= EvRemoteRegistrationSucceeded;

@@ -28,7 +28,8 @@ public class ShootArea : MonoBehaviour
 		rightBarrier.transform.position = pos;
 
 		pos = ballSpawnPoint.transform.position;
-		// The spawn point scales with the barriers, so it stays where it is at 4:3 and in the middle.
+		// The spawn point's x is scaled with the screen, so a spawn point midway between the barriers
+		// stays there.
 		pos.x *= scale;
 		ballSpawnPoint.transform.position = pos;
 	}	
