@@ -823,13 +823,14 @@ public class GameSettings : MonoBehaviour
 		PlayerPrefsWrapper.SetIntSecure("NotificationsEnabled", enableNotifications);
 		PlayerPrefs.SetInt("EnableSound", enableSound);
 		PlayerPrefs.SetInt("EnableiCloud", 0);
-		useICloud = false;
 		PlayerPrefs.SetInt("EnableMusic", enableMusic);
 		PlayerPrefs.SetInt("NewsVersion", newsIndex);
 		Save(0);
 		P31Prefs.synchronize();
 		Load();
 		RecalcStats();
+		// Cloud sync is off from here on, as stored above.
+		useICloud = false;
 	}
 	
 	public void UnlockLevel()
