@@ -19,7 +19,7 @@ public class BloomRenderer : MonoBehaviour
     private bool initialized;
     private int previousLOD;
     public Material blurMaterial;
-    public int textureSize = 0x100;
+    public int textureSize = 256;
     public BloomRenderMethod method = BloomRenderMethod.Full;
     public bool reduceShaderLOD = true;
     private RenderLayers bloomLayer;

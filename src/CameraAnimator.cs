@@ -51,7 +51,7 @@ public class CameraAnimator : MonoBehaviour
     {
         // A duration at or below the smallest positive normal float counts as zero and jumps
         // straight to the target.
-        if (Mathf.Abs(time) <= 1.1754944e-38f)
+        if (Mathf.Abs(time) <= Mathf.Epsilon)
         {
             this.fade = false;
             this.startPosition = base.transform.position;
@@ -76,7 +76,7 @@ public class CameraAnimator : MonoBehaviour
             this.targetRotation = Quaternion.Euler(rotation);
             this.animTime = 1f * time;
             this.fadeAnim = anim;
-            if (delay <= 1.1754944e-38f)
+            if (delay <= Mathf.Epsilon)
             {
                 this.fadeTimer = 0f;
             }

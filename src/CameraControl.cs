@@ -33,9 +33,9 @@ public class CameraControl : MonoBehaviour
             num /= 2;
             num2 /= 2;
         }
-        num = num2 = 0x200; // 512
-        int num3 = 0x100;
-        this.renderTexture = new RenderTexture(num, num2, 0x10, RenderTextureFormat.ARGBHalf);
+        num = num2 = 512;
+        int num3 = 256;
+        this.renderTexture = new RenderTexture(num, num2, 16, RenderTextureFormat.ARGBHalf);
         this.renderTexture.Create();
         this.renderTextureTemp = new RenderTexture(num3, num3, 0, RenderTextureFormat.ARGBHalf);
         this.renderTextureTemp.Create();
@@ -91,7 +91,7 @@ public class CameraControl : MonoBehaviour
         {
             this.blendMaterial.SetTexture("_MaskTexture", null);
         }
-        if (Mathf.Abs(speed) <= 1.1754944e-38f)
+        if (Mathf.Abs(speed) <= Mathf.Epsilon)
         {
             this.animTime = 0f;
         }

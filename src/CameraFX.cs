@@ -78,7 +78,7 @@ public class CameraFX : MonoBehaviour
             meshRenderer.material.color = Color.Lerp(startColor, targetColor, t);
             // The fade ends once elapsed time reaches fadeTime; the callback runs through Invoke
             // rather than directly.
-            if ((fadeTime - num) <= 1.1754944e-38f)
+            if ((fadeTime - num) <= Mathf.Epsilon)
             {
                 fade = false;
                 if (onFadeEnd != null)
@@ -86,7 +86,7 @@ public class CameraFX : MonoBehaviour
                     base.Invoke("FadeEnd", 0f);
                 }
                 // A fully transparent overlay hides both mesh and camera so it costs no rendering.
-                if (meshRenderer.material.color.a <= 1.1754944e-38f)
+                if (meshRenderer.material.color.a <= Mathf.Epsilon)
                 {
                     Show(false);
                 }
@@ -185,7 +185,7 @@ public class CameraFX : MonoBehaviour
         startColor = (targetColor = color);
         fade = false;
         // Zero alpha hides the overlay and its camera; any visible alpha shows them.
-        if (color.a <= 1.1754944e-38f)
+        if (color.a <= Mathf.Epsilon)
         {
             Show(false);
         }
@@ -216,7 +216,7 @@ public class CameraFX : MonoBehaviour
     {
         targetAmbient = brightness;
         // Zero time applies the brightness at once; the fade state below is still set.
-        if (time <= 1.1754944e-38f)
+        if (time <= Mathf.Epsilon)
         {
             currentAmbient = targetAmbient;
             Color color = ambientColor * currentAmbient;

@@ -98,7 +98,7 @@ public class CameraPivotMove : MonoBehaviour
             }
             // Spreading fingers apart (negative) is halved, so zooming in is slower than zooming
             // out.
-            if (num3 < 1.1754944e-38f)
+            if (num3 < Mathf.Epsilon)
             {
                 num3 *= 0.5f;
             }

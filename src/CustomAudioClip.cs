@@ -80,7 +80,7 @@ public class CustomAudioClip
                 {
                     OneShot(clip);
                 }
-                else if (playOnAwake || (num3 <= 1.1754944e-38f))
+                else if (playOnAwake || (num3 <= Mathf.Epsilon))
                 {
                     Play();
                 }

@@ -528,7 +528,7 @@ public class MenuManager : MonoBehaviour
         }
 
         // to avoid issues with wrong behaviour, delayed instructions will only delay it's first instruction, the others will be instant execution
-        if (button.delay > 1.1754944e-38f)
+        if (button.delay > Mathf.Epsilon)
         {
             delayedButton = button;
             delayedButtonPressed = pressed;

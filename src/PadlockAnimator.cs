@@ -81,7 +81,7 @@ public class PadlockAnimator : MonoBehaviour {
 				
 				Vector3 where = transform.position + (transform.rotation*anchor);
 				
-				if(force > 1.1754944e-38f)
+				if(force > Mathf.Epsilon)
 				{
 					rigidbody.AddForceAtPosition(direction*force,where,ForceMode.Force);
 				}

@@ -66,7 +66,7 @@ public class Tasma2 : MonoBehaviour {
 	
 	void LateUpdate () {
 		// Treats speed below the smallest normal float as stopped.
-		if(Mathf.Abs(speed) > 1.1754944e-38f && !GameStatusSingleplayer.instance.IsPaused()) {
+		if(Mathf.Abs(speed) > Mathf.Epsilon && !GameStatusSingleplayer.instance.IsPaused()) {
 			if(tasmaTopMaterial) {
 				// Repeat keeps the offset in [0,1) so it never grows without bound.
 				tasmaTopOffset.x = Mathf.Repeat(tasmaTopOffset.x + tasmaTopSpeed * speed * Time.deltaTime, 1.0f);
@@ -95,7 +95,7 @@ public class Tasma2 : MonoBehaviour {
 		// than jump.
 		speed = Mathf.SmoothStep(speed, targetSpeed, 0.06f);
 		
-		if(Mathf.Abs(speed) > 1.1754944e-38f && !GameStatusSingleplayer.instance.IsPaused()) {
+		if(Mathf.Abs(speed) > Mathf.Epsilon && !GameStatusSingleplayer.instance.IsPaused()) {
 	        foreach (Rigidbody rb in rigidbodies)
 	        {
 	            if (rb)

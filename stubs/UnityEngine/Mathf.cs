@@ -8,6 +8,8 @@ namespace UnityEngine
 		public const float PI = (float)Math.PI;
 		public const float Infinity = float.PositiveInfinity;
 		public const float Deg2Rad = PI / 180f;
+		// The smallest normal float: Unity's value on processors that flush denormals to zero, as the game's iOS devices do.
+		public static readonly float Epsilon = 1.1754944e-38f;
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
