@@ -90,31 +90,31 @@ public class LevelSettings
 		speedy_local = (PlayerPrefsWrapper.GetIntSecure("speedy" + name, 0) != 0);
 		
 		if(GameSettings.useICloud) {
-			int tmp = PlayerPrefsWrapper.GetIntSecureCloud("lvlSc" + name, 0);
-			int tmp2 = PlayerPrefsWrapper.GetIntSecureCloud("lvlSt" + name, 0);
-			bool tmp3 = (PlayerPrefsWrapper.GetIntSecureCloud("speedy" + name, 0) != 0) ? true : false;
+			int cloudScore = PlayerPrefsWrapper.GetIntSecureCloud("lvlSc" + name, 0);
+			int cloudStars = PlayerPrefsWrapper.GetIntSecureCloud("lvlSt" + name, 0);
+			bool cloudSpeedy = (PlayerPrefsWrapper.GetIntSecureCloud("speedy" + name, 0) != 0) ? true : false;
 			
-			if(tmp > score_local) {																//If cloud saved score is greater than device saved
-				score_local = tmp;																//Update score with greater
+			if(cloudScore > score_local) {																//If cloud saved score is greater than device saved
+				score_local = cloudScore;																//Update score with greater
 				PlayerPrefsWrapper.SetIntSecure("lvlSc" + name, score_local);
 			}
-			else if(tmp < score_local) {														//If device saved score is greater than cloud saved
+			else if(cloudScore < score_local) {														//If device saved score is greater than cloud saved
 				PlayerPrefsWrapper.SetIntSecureCloud("lvlSc" + name, score_local);				//Update cloud with greater
 			}
 			
-			if(tmp2 > stars_local) {
-				stars_local = tmp2;
+			if(cloudStars > stars_local) {
+				stars_local = cloudStars;
 				PlayerPrefsWrapper.SetIntSecure("lvlSt" + name, stars_local);
 			}
-			else if(tmp2 < stars_local) {
+			else if(cloudStars < stars_local) {
 				PlayerPrefsWrapper.SetIntSecureCloud("lvlSt" + name, stars_local);
 			}
 			
-			if((tmp3 == true) && (speedy_local == false)) {
+			if((cloudSpeedy == true) && (speedy_local == false)) {
 				speedy_local = true;
 				PlayerPrefsWrapper.SetIntSecure("speedy" + name, 1);
 			}
-			else if((tmp3 == false) && (speedy_local == true)) {
+			else if((cloudSpeedy == false) && (speedy_local == true)) {
 				PlayerPrefsWrapper.SetIntSecureCloud("speedy" + name, 1);
 			}
 		}
@@ -216,30 +216,30 @@ public class WorldSettings
 			scoreClassic_local = PlayerPrefsWrapper.GetIntSecure("lvlCSc" + worldNum.ToString(), 0);
 			
 			if(GameSettings.useICloud) {
-				int tmp = PlayerPrefsWrapper.GetIntSecureCloud("unlockedLevel" + worldNum.ToString(), 1);
-				bool tmp2 = (PlayerPrefsWrapper.GetIntSecureCloud("unlockedEndless" + worldNum.ToString(), 0) != 0);
-				int tmp3 = PlayerPrefsWrapper.GetIntSecureCloud("lvlCSc" + worldNum.ToString(), 0);
-				if(tmp > unlockedLevel_local) {																	//If cloud saved level is greater than device saved
-					unlockedLevel_local = tmp;																	//Update level with greater
+				int cloudUnlockedLevel = PlayerPrefsWrapper.GetIntSecureCloud("unlockedLevel" + worldNum.ToString(), 1);
+				bool cloudUnlockedEndless = (PlayerPrefsWrapper.GetIntSecureCloud("unlockedEndless" + worldNum.ToString(), 0) != 0);
+				int cloudScoreClassic = PlayerPrefsWrapper.GetIntSecureCloud("lvlCSc" + worldNum.ToString(), 0);
+				if(cloudUnlockedLevel > unlockedLevel_local) {																	//If cloud saved level is greater than device saved
+					unlockedLevel_local = cloudUnlockedLevel;																	//Update level with greater
 					PlayerPrefsWrapper.SetIntSecure("unlockedLevel" + worldNum.ToString(), unlockedLevel_local);
 				}
-				else if(tmp < unlockedLevel_local) {															//If device saved level is greater than cloud saved
+				else if(cloudUnlockedLevel < unlockedLevel_local) {															//If device saved level is greater than cloud saved
 					PlayerPrefsWrapper.SetIntSecureCloud("unlockedLevel" + worldNum.ToString(), unlockedLevel_local);	//Update cloud with greater
 				}
 				
-				if((tmp2 == true) && (unlockedEndless_local == false)) {
+				if((cloudUnlockedEndless == true) && (unlockedEndless_local == false)) {
 					unlockedEndless_local = true;
 					PlayerPrefsWrapper.SetIntSecure("unlockedEndless" + worldNum.ToString(), 1);
 				}
-				else if((tmp2 == false) && (unlockedEndless_local == true)) {
+				else if((cloudUnlockedEndless == false) && (unlockedEndless_local == true)) {
 					PlayerPrefsWrapper.SetIntSecureCloud("unlockedEndless" + worldNum.ToString(), 1);
 				}
 				
-				if(tmp3 > scoreClassic_local) {																	//If cloud saved score is greater than device saved
-					scoreClassic_local = tmp3;																	//Update score with greater
+				if(cloudScoreClassic > scoreClassic_local) {																	//If cloud saved score is greater than device saved
+					scoreClassic_local = cloudScoreClassic;																	//Update score with greater
 					PlayerPrefsWrapper.SetIntSecure("lvlCSc" + worldNum.ToString(), scoreClassic_local);
 				}
-				else if(tmp3 < scoreClassic_local) {															//If device saved score is greater than cloud saved
+				else if(cloudScoreClassic < scoreClassic_local) {															//If device saved score is greater than cloud saved
 					PlayerPrefsWrapper.SetIntSecureCloud("lvlCSc" + worldNum.ToString(), scoreClassic_local);	//Update cloud with greater
 				}
 			}
