@@ -194,7 +194,7 @@ public class GameSettings : MonoBehaviour
 
 		float scr_w = (float)Screen.width;
 		float scr_h = (float)Screen.height;
-		dpi = (float)Screen.dpi;
+		dpi = Screen.dpi;
 
 		dpi *= k_multiplier;
 		// Screen.dpi can report 0 when it is unknown. The fallback keeps the division below from
@@ -206,7 +206,7 @@ public class GameSettings : MonoBehaviour
 		// This is the diagonal in inches. For example, 960x640 at 326 dpi gives about 1153 / 326,
 		// or 3.54 inches, which makes the default margin about 0.42. The device checks below
 		// override this value.
-		screenSize = (float) Mathf.Sqrt(scr_w * scr_w + scr_h * scr_h) / dpi;
+		screenSize = Mathf.Sqrt(scr_w * scr_w + scr_h * scr_h) / dpi;
 		Ball.powerShotMargin = screenSize / 8.5f;
 		print("SystemInfo.deviceModel: " + SystemInfo.deviceModel);
 		print("SystemInfo.graphicsDeviceName: " + SystemInfo.graphicsDeviceName);
@@ -397,14 +397,14 @@ public class GameSettings : MonoBehaviour
 	
 	public int GetSpeedyCount()
 	{
-		int val = 0;
+		int speedyCount = 0;
 		for (int i=0; i<maxWorlds; i++) {
 			LevelSettings[] level_settings = worldSettings[i].levelSettings;
 			for (int j=0; j<MAX_LEVELS; ++j) {
-				val += (level_settings[j].speedy) ? 1 : 0;
+				speedyCount += (level_settings[j].speedy) ? 1 : 0;
 			}
 		}
-		return val;
+		return speedyCount;
 	}
 
 	public int GetLevelStars(int level)
@@ -499,7 +499,7 @@ public class GameSettings : MonoBehaviour
 			starsTotal += Mathf.Clamp(level.stars, 0, 3);
 		// This reports once all 20 levels have 3 stars (60 in total). It may be reported again on
 		// later calls. The achievement id uses the 1-based world number.
-		if (starsTotal >= 3 * 20)
+		if (starsTotal >= 3 * MAX_LEVELS)
 			Achievements.instance.reportAchievement("CK3_FP" + (selectedWorld+1));
 	}
 	
@@ -598,11 +598,11 @@ public class GameSettings : MonoBehaviour
 		
 		// iterate over all worlds
 		for (int i = 0; i < maxWorlds; i++) {
-			int levelStars = worldSettings[i].GetStars();
+			int worldStars = worldSettings[i].GetStars();
 			// 60 stars means every level has 3 stars. Once set, the flag is never cleared here, so
 			// the checkpoint fires only once per world.
 			if (!worldSettings[i].unlockedEndless &&		// wasn't unlocked previously
-				levelStars >= 60 &&							// have enough stars
+				worldStars >= 60 &&							// have enough stars
 				worlds[i].enabled) {						// is a valid unlockable world
 				worldSettings[i].unlockedEndless = true;
 				// Test flight
@@ -679,8 +679,7 @@ public class GameSettings : MonoBehaviour
 
 	public string GetFullNameID(int idx)
 	{
-		string name = worlds[Mathf.Clamp(idx, 0, worlds.Length)].fullNameID;
-		return name;
+		return worlds[Mathf.Clamp(idx, 0, worlds.Length)].fullNameID;
 	}
 
 	public string GetFullName(int idx)
@@ -722,15 +721,13 @@ public class GameSettings : MonoBehaviour
 	
 	public MarketingAvatar GetMarketingAvatar(int world)
 	{
-		int i = Mathf.Clamp(world, 0, marketingAvatars.Length);
-		return marketingAvatars[i];
+		return marketingAvatars[Mathf.Clamp(world, 0, marketingAvatars.Length)];
 	}
 	
 	public Texture2D GetMarketingAvatarTexture(int world)
 	{
 		int i = Mathf.Clamp(world, 0, marketingAvatars.Length);
-		Texture2D ret = (Texture2D) Resources.Load("Marketing/" + marketingAvatars[i].avatarPath);
-		return ret;
+		return (Texture2D) Resources.Load("Marketing/" + marketingAvatars[i].avatarPath);
 	}
 	
 	public MarketingAvatar[] marketingAvatars;
@@ -753,23 +750,23 @@ public class GameSettings : MonoBehaviour
 		PlayerPrefsWrapper.DeleteKeySecureCloud("unlockedWorld");
 
 		for (int wIdx=0; wIdx<maxWorlds; wIdx++) {
-			int ilv = wIdx + 1;
+			int worldNum = wIdx + 1;
 
 			// stats
-			PlayerPrefsWrapper.DeleteKeySecure("unlockedLevel" + ilv);
-			PlayerPrefsWrapper.DeleteKeySecureCloud("unlockedLevel" + ilv);
+			PlayerPrefsWrapper.DeleteKeySecure("unlockedLevel" + worldNum);
+			PlayerPrefsWrapper.DeleteKeySecureCloud("unlockedLevel" + worldNum);
 
-			PlayerPrefsWrapper.DeleteKeySecure("unlockedEndless" + ilv);
-			PlayerPrefsWrapper.DeleteKeySecureCloud("unlockedEndless" + ilv);
+			PlayerPrefsWrapper.DeleteKeySecure("unlockedEndless" + worldNum);
+			PlayerPrefsWrapper.DeleteKeySecureCloud("unlockedEndless" + worldNum);
 
-			PlayerPrefsWrapper.DeleteKeySecure("lvlCSc" + ilv);	// classic
-			PlayerPrefsWrapper.DeleteKeySecureCloud("lvlCSc" + ilv);	// classic
+			PlayerPrefsWrapper.DeleteKeySecure("lvlCSc" + worldNum);	// classic
+			PlayerPrefsWrapper.DeleteKeySecureCloud("lvlCSc" + worldNum);	// classic
 
 			// delete the records manually
 			for (int level_num=0; level_num<MAX_LEVELS; level_num++) {
 				// Keys are made from a two-digit world and a two-digit 1-based level. For example,
 				// world 2, level 7 gives "0207", so the key is "lvlSc0207".
-				string dIndex = string.Format("{0:00}{1:00}", ilv, level_num+1);
+				string dIndex = string.Format("{0:00}{1:00}", worldNum, level_num+1);
 				
 				PlayerPrefsWrapper.DeleteKeySecure("lvlSc" + dIndex);
 				PlayerPrefsWrapper.DeleteKeySecureCloud("lvlSc" + dIndex);
@@ -878,7 +875,7 @@ public class GameSettings : MonoBehaviour
 	{
 		print("DebugSpeedy: " + world);
 		LevelSettings[] ls = worldSettings[world].levelSettings;	
-		for (int i=0; i<20; i++) {
+		for (int i=0; i<MAX_LEVELS; i++) {
 			ls[i].speedy = true;
 			ls[i].prevSpeedy = false;
 		}
