@@ -26,20 +26,20 @@ public class CameraControl : MonoBehaviour
         instance = this;
         // The screen-based sizes are overwritten below; the capture texture is always 512x512 and
         // the blur textures 256x256.
-        int num = Screen.width / 2;
-        int num2 = Screen.height / 2;
+        int width = Screen.width / 2;
+        int height = Screen.height / 2;
         if (Screen.dpi > 250f)
         {
-            num /= 2;
-            num2 /= 2;
+            width /= 2;
+            height /= 2;
         }
-        num = num2 = 512;
-        int num3 = 256;
-        this.renderTexture = new RenderTexture(num, num2, 16, RenderTextureFormat.ARGBHalf);
+        width = height = 512;
+        int blurSize = 256;
+        this.renderTexture = new RenderTexture(width, height, 16, RenderTextureFormat.ARGBHalf);
         this.renderTexture.Create();
-        this.renderTextureTemp = new RenderTexture(num3, num3, 0, RenderTextureFormat.ARGBHalf);
+        this.renderTextureTemp = new RenderTexture(blurSize, blurSize, 0, RenderTextureFormat.ARGBHalf);
         this.renderTextureTemp.Create();
-        this.renderTextureBlured = new RenderTexture(num3, num3, 0, RenderTextureFormat.ARGBHalf);
+        this.renderTextureBlured = new RenderTexture(blurSize, blurSize, 0, RenderTextureFormat.ARGBHalf);
         this.renderTextureBlured.Create();
         this.blendMaterial = new Material(this.blendShader);
         this.blendMaterial.SetTexture("_TextureA", this.renderTexture);
@@ -99,7 +99,7 @@ public class CameraControl : MonoBehaviour
         {
             // Speed is fades per second, so animTime is its reciprocal, e.g. speed 2 gives 0.5 s;
             // the sign picks the direction.
-            this.animTime = Mathf.Abs((float)(1f / speed));
+            this.animTime = Mathf.Abs(1f / speed);
         }
         // A negative speed fades the blur out from a shown state and brings back the other
         // cameras.

@@ -42,55 +42,55 @@ public class CameraPivotMove : MonoBehaviour
 
     private void Update()
     {
-        float num = -this.ClampX;
-        float num2 = this.ClampX;
-        Vector3 zero = Vector3.zero;
+        float minX = -this.ClampX;
+        float maxX = this.ClampX;
+        Vector3 accel = Vector3.zero;
         // Maps the accelerometer to screen axes per orientation; other orientations leave the tilt
         // input at zero.
         if (Screen.orientation == ScreenOrientation.Portrait)
         {
-            zero.x = -(1f + Input.acceleration.z);
-            zero.y = -Input.acceleration.x;
-            zero.z = Input.acceleration.z;
+            accel.x = -(1f + Input.acceleration.z);
+            accel.y = -Input.acceleration.x;
+            accel.z = Input.acceleration.z;
         }
         if (Screen.orientation == ScreenOrientation.PortraitUpsideDown)
         {
-            zero.x = -(1f + Input.acceleration.z);
-            zero.y = Input.acceleration.x;
-            zero.z = Input.acceleration.z;
+            accel.x = -(1f + Input.acceleration.z);
+            accel.y = Input.acceleration.x;
+            accel.z = Input.acceleration.z;
         }
         if (Screen.orientation == ScreenOrientation.LandscapeLeft)
         {
-            zero.x = Input.acceleration.x;
-            zero.y = Input.acceleration.y;
-            zero.z = Input.acceleration.z;
+            accel.x = Input.acceleration.x;
+            accel.y = Input.acceleration.y;
+            accel.z = Input.acceleration.z;
         }
         if (Screen.orientation == ScreenOrientation.LandscapeRight)
         {
-            zero.x = -Input.acceleration.x;
-            zero.y = -Input.acceleration.y;
-            zero.z = Input.acceleration.z;
+            accel.x = -Input.acceleration.x;
+            accel.y = -Input.acceleration.y;
+            accel.z = Input.acceleration.z;
         }
         // Bezwladnosc is the smoothing factor per frame, e.g. 0.2 moves a fifth of the way to the
         // new reading.
-        this.accel_lerp = Vector3.Lerp(this.accel_lerp, zero, this.Bezwladnosc);
-        this.tilt = new Vector3(Mathf.Clamp(this.accel_lerp.x, num, num2) * this.MultX, Mathf.Clamp(this.accel_lerp.y, -this.ClampY, this.ClampY) * this.MultY, 0f);
+        this.accel_lerp = Vector3.Lerp(this.accel_lerp, accel, this.Bezwladnosc);
+        this.tilt = new Vector3(Mathf.Clamp(this.accel_lerp.x, minX, maxX) * this.MultX, Mathf.Clamp(this.accel_lerp.y, -this.ClampY, this.ClampY) * this.MultY, 0f);
         // Rotation is rebuilt from the start each frame so tilt never builds up.
         base.transform.rotation = this.startRotation;
         base.transform.Rotate(this.tilt.x, this.tilt.y, this.tilt.z);
         float dpi = GameSettings.dpi;
         if (Input.touches.Length > 1)
         {
-            Vector2 position = Input.touches[0].position;
-            Vector2 vector3 = Input.touches[1].position;
+            Vector2 firstTouch = Input.touches[0].position;
+            Vector2 secondTouch = Input.touches[1].position;
             isZooming = true;
             // Finger distance is in inches, so pinch zoom feels the same on different screen
             // densities.
-            this.fingerDistance = Vector2.Distance(position, vector3) / (1f * dpi);
-            float num3 = 0f;
+            this.fingerDistance = Vector2.Distance(firstTouch, secondTouch) / (1f * dpi);
+            float pinch = 0f;
             if (this.startFingerDistance > 0f)
             {
-                num3 = -(this.fingerDistance - this.startFingerDistance);
+                pinch = -(this.fingerDistance - this.startFingerDistance);
             }
             else
             {
@@ -98,16 +98,16 @@ public class CameraPivotMove : MonoBehaviour
             }
             // Spreading fingers apart (negative) is halved, so zooming in is slower than zooming
             // out.
-            if (num3 < Mathf.Epsilon)
+            if (pinch < Mathf.Epsilon)
             {
-                num3 *= 0.5f;
+                pinch *= 0.5f;
             }
-            num3 = Mathf.Clamp(num3, -1f, 1f);
-            this.targetZoom = 1f + num3;
+            pinch = Mathf.Clamp(pinch, -1f, 1f);
+            this.targetZoom = 1f + pinch;
             // During a pinch the limits are loosened to half the minimum and ten times the
             // maximum; on release they snap back toward the real range.
             this.targetZoom = Mathf.Clamp(this.targetZoom, this.zoomMin * 0.5f, this.zoomMax * 10f);
-            if (num3 < 0f)
+            if (pinch < 0f)
             {
                 this.zoom = Mathf.Lerp(this.zoom, this.targetZoom, 0.25f);
             }
@@ -134,13 +134,12 @@ public class CameraPivotMove : MonoBehaviour
         }
         if ((this.shakeTimer > 0f) && (this.shakeTime > 0f))
         {
-            float time = 1f - (this.shakeTimer / this.shakeTime);
-            this.UpdateShake(time);
+            this.UpdateShake(1f - (this.shakeTimer / this.shakeTime));
         }
-        Vector3 vector4 = this.startPosition;
+        Vector3 position = this.startPosition;
         // Zoom divides local depth, e.g. zoom 2 halves the z distance.
-        vector4.z /= this.zoom;
-        base.transform.localPosition = vector4 + this.shakeCamOffset;
+        position.z /= this.zoom;
+        base.transform.localPosition = position + this.shakeCamOffset;
     }
 
     [ContextMenu("Shake Camera")]
@@ -162,23 +161,23 @@ public class CameraPivotMove : MonoBehaviour
 
     private void UpdateShake(float time)
     {
-        Vector3 zero = Vector3.zero;
+        Vector3 offset = Vector3.zero;
         this.shakeTimer -= Time.deltaTime;
         if (this.shakeTimer > 0f)
         {
-            float num = 0.6f;
-            float num2 = this.shakeFrequency;
+            float strength = 0.6f;
+            float frequency = this.shakeFrequency;
             // Adds a sine/cosine sweep and two random jitters at half and quarter strength, all
             // scaled by the shake curve.
-            zero = Vector3.Scale(this.shakeAmplitude, new Vector3(Mathf.Sin(Time.time * num2) * num, Mathf.Cos(Time.time * num2) * num, Mathf.Sin(Time.time * num2) * num)) * this.shakeModifier.Evaluate(time);
-            num *= 0.5f;
-            zero += Vector3.Scale(this.shakeAmplitude, new Vector3(UnityEngine.Random.Range(-num, num), UnityEngine.Random.Range(-num, num), UnityEngine.Random.Range(-num, num))) * this.shakeModifier.Evaluate(time);
-            num *= 0.5f;
-            zero += Vector3.Scale(this.shakeAmplitude, new Vector3(UnityEngine.Random.Range(-num, num), UnityEngine.Random.Range(-num, num), UnityEngine.Random.Range(-num, num))) * this.shakeModifier.Evaluate(time);
+            offset = Vector3.Scale(this.shakeAmplitude, new Vector3(Mathf.Sin(Time.time * frequency) * strength, Mathf.Cos(Time.time * frequency) * strength, Mathf.Sin(Time.time * frequency) * strength)) * this.shakeModifier.Evaluate(time);
+            strength *= 0.5f;
+            offset += Vector3.Scale(this.shakeAmplitude, new Vector3(UnityEngine.Random.Range(-strength, strength), UnityEngine.Random.Range(-strength, strength), UnityEngine.Random.Range(-strength, strength))) * this.shakeModifier.Evaluate(time);
+            strength *= 0.5f;
+            offset += Vector3.Scale(this.shakeAmplitude, new Vector3(UnityEngine.Random.Range(-strength, strength), UnityEngine.Random.Range(-strength, strength), UnityEngine.Random.Range(-strength, strength))) * this.shakeModifier.Evaluate(time);
         }
         // The z pull is applied even when the timer is out, so a curve not ending at zero leaves a
         // lasting offset.
-        zero.z -= this.shakeModifier.Evaluate(time) * 5f;
-        this.shakeCamOffset = zero;
+        offset.z -= this.shakeModifier.Evaluate(time) * 5f;
+        this.shakeCamOffset = offset;
     }
 }
