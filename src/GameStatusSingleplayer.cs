@@ -323,8 +323,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 
     public Vector3 FixScoresPosition(Vector3 point)
     {
-		Vector3 fix_pos = point;
-        return fix_pos;
+        return point;
     }
 
 	public void TargetHit(int hit)
@@ -1092,7 +1091,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 			{
 				if(GameSettings.instance.enableTutorials && levelConfig.showTurorial)
 				{
-					GuiTutorial guiTutorial = ((GuiTutorial)this.guiTutorial.gameObject.GetComponent<GuiTutorial>());
+					GuiTutorial guiTutorial = this.guiTutorial.gameObject.GetComponent<GuiTutorial>();
 					if(guiTutorial.SelectTutorial(levelConfig.tutorialTextureName))
 					{
 						Pause(true);
