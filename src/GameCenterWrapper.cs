@@ -252,8 +252,7 @@ public class GameCenterWrapper : MonoBehaviour
 			}
 			
 			if(players.Count > 0) {
-				string[] sendPlayers = players.ToArray();
-				GameCenterBinding.issueScoreChallenge(score, context, boardName, sendPlayers, message);
+				GameCenterBinding.issueScoreChallenge(score, context, boardName, players.ToArray(), message);
 			}			
 			// Recorded even when nobody was challenged, so isChallengeSent reports this score as
 			// sent.
@@ -362,11 +361,11 @@ public class GameCenterWrapper : MonoBehaviour
 		highScores.Add("CK3_CansKnocked", new HighScore[0]);
 		
 		for(int i = 0; i < 5; ++i) {
-			string world = "CK3_ScoreWorld" + (i+1).ToString();
-			highScores.Add(world, new HighScore[0]);
+			string boardName = "CK3_ScoreWorld" + (i+1).ToString();
+			highScores.Add(boardName, new HighScore[0]);
 			
-			world = "CK3_ScoreClassic" + (i+1).ToString();
-			highScores.Add(world, new HighScore[0]);
+			boardName = "CK3_ScoreClassic" + (i+1).ToString();
+			highScores.Add(boardName, new HighScore[0]);
 		}		
 	}
 
@@ -519,21 +518,21 @@ public class GameCenterWrapper : MonoBehaviour
 	/// </summary>
 	private void SaveHiscores()
 	{
-		string level = PlayerPrefs.GetString("SelectedBoard");
-		if(level != string.Empty && highScores != null && highScores.ContainsKey(level)) {
-			loadedHiscoresName = "HScores_" + level;
-			SetObject(loadedHiscoresName, highScores[level]);
+		string board = PlayerPrefs.GetString("SelectedBoard");
+		if(board != string.Empty && highScores != null && highScores.ContainsKey(board)) {
+			loadedHiscoresName = "HScores_" + board;
+			SetObject(loadedHiscoresName, highScores[board]);
 		}
 	}
 
 	private void LoadHiscores()
 	{
-		string level = PlayerPrefs.GetString("SelectedBoard");
-		if(level != string.Empty) {
-			level = "HScores_" + level;
+		string board = PlayerPrefs.GetString("SelectedBoard");
+		if(board != string.Empty) {
+			board = "HScores_" + board;
 			// Skips the read when this board's cache is already loaded.
-			if(level != loadedHiscoresName) {
-				loadedHiscoresName = level;
+			if(board != loadedHiscoresName) {
+				loadedHiscoresName = board;
 				HighScore[] saved = GetObject(loadedHiscoresName, typeof(HighScore[])) as HighScore[];
 				if(saved != null) {
 					highScores[PlayerPrefs.GetString("SelectedBoard")] = saved;

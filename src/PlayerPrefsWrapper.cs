@@ -35,8 +35,8 @@ public static class PlayerPrefsWrapper
 	public static int GetIntSecureCloud(string name, int defaultValue)
 	{
 		int value;
-		string text = SecurePrefs.Unpack(name, P31Prefs.getString(SecurePrefs.Encrypt(name)));
-		return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+		string unpacked = SecurePrefs.Unpack(name, P31Prefs.getString(SecurePrefs.Encrypt(name)));
+		return int.TryParse(unpacked, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
 	}
 
 	public static void SetIntSecureCloud(string name, int value)
