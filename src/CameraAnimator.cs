@@ -96,15 +96,14 @@ public class CameraAnimator : MonoBehaviour
     {
         // Uses the serialized curve "anim" as the easing; the clip and time modifier passed to
         // MoveCamera are stored but not read here.
-        float num = this.fadeTimer / this.animTime;
+        float t = this.fadeTimer / this.animTime;
         if (this.fadeTimer < 0f)
         {
-            num = 0f;
+            t = 0f;
         }
-        num = this.anim.Evaluate(num);
-        Vector3 vector = Vector3.Lerp(this.startPosition, this.targetPosition, num);
-        base.transform.position = vector;
-        base.transform.rotation = Quaternion.Slerp(this.startRotation, this.targetRotation, num);
+        t = this.anim.Evaluate(t);
+        base.transform.position = Vector3.Lerp(this.startPosition, this.targetPosition, t);
+        base.transform.rotation = Quaternion.Slerp(this.startRotation, this.targetRotation, t);
     }
 
     public void ResetCallback()

@@ -73,12 +73,12 @@ public class CameraFX : MonoBehaviour
     {
         if ((startTime < time) && fade)
         {
-            float num = (float)(time - startTime);
-            float t = animCurrent.Evaluate(num / fadeTime);
+            float elapsed = (float)(time - startTime);
+            float t = animCurrent.Evaluate(elapsed / fadeTime);
             meshRenderer.material.color = Color.Lerp(startColor, targetColor, t);
             // The fade ends once elapsed time reaches fadeTime; the callback runs through Invoke
             // rather than directly.
-            if ((fadeTime - num) <= Mathf.Epsilon)
+            if ((fadeTime - elapsed) <= Mathf.Epsilon)
             {
                 fade = false;
                 if (onFadeEnd != null)
@@ -109,20 +109,19 @@ public class CameraFX : MonoBehaviour
 
     private void UpdateFadeAmbient(double time)
     {
-        float num = (float)(time - startTimeAmbient);
+        float elapsed = (float)(time - startTimeAmbient);
         // Runs from the start time until the first frame past fadeTimeAmbient, which lands on the
         // target and ends the fade.
         if (startTimeAmbient < time)
         {
-            float t = Mathf.Clamp01(num / fadeTimeAmbient);
+            float t = Mathf.Clamp01(elapsed / fadeTimeAmbient);
             // Negative curve values are clipped to zero so ambient never goes below the start
             // level through overshoot.
             t = Mathf.Max(animCurrentAmbient.Evaluate(t), 0f);
             currentAmbient = Mathf.Lerp(startAmbient, targetAmbient, t);
-            Color color = ambientColor * currentAmbient;
-            RenderSettings.ambientLight = color;
+            RenderSettings.ambientLight = ambientColor * currentAmbient;
             MenuLight.instance.backgroundPlane.renderer.material.color = Color.white * currentAmbient;
-            if (num >= fadeTimeAmbient)
+            if (elapsed >= fadeTimeAmbient)
             {
                 startTimeAmbient = double.PositiveInfinity;
             }
@@ -219,8 +218,7 @@ public class CameraFX : MonoBehaviour
         if (time <= Mathf.Epsilon)
         {
             currentAmbient = targetAmbient;
-            Color color = ambientColor * currentAmbient;
-            RenderSettings.ambientLight = color;
+            RenderSettings.ambientLight = ambientColor * currentAmbient;
             MenuLight.instance.backgroundPlane.renderer.material.color = Color.white * currentAmbient;
         }
         startAmbient = currentAmbient;

@@ -61,32 +61,32 @@ public class CustomAudioClip
                 {
                     audio.clip = clip;
                 }
-                float num = UnityEngine.Random.Range(volumeMin, volumeMax);
-                float num2 = UnityEngine.Random.Range(pitchMin, pitchMax);
+                float volume = UnityEngine.Random.Range(volumeMin, volumeMax);
+                float pitch = UnityEngine.Random.Range(pitchMin, pitchMax);
                 // Delay is drawn even when unused; zero or playOnAwake plays at once, otherwise
                 // AudioManager plays it later.
-                float num3 = UnityEngine.Random.Range(startDelayMin, startDelayMax);
+                float delay = UnityEngine.Random.Range(startDelayMin, startDelayMax);
                 if (audio && type != AudioClipPlayType.ClipAtPoint)
                 {
-                    audio.volume = num;
-                    audio.pitch = num2;
+                    audio.volume = volume;
+                    audio.pitch = pitch;
                 }
                 if (type == AudioClipPlayType.ClipAtPoint)
                 {
-                    AudioSource.PlayClipAtPoint(clip, position, num);
+                    AudioSource.PlayClipAtPoint(clip, position, volume);
                     Debug.Log("PlayClipAtPoint: " + clip.name);
                 }
                 else if (type == AudioClipPlayType.OneShot)
                 {
                     OneShot(clip);
                 }
-                else if (playOnAwake || (num3 <= Mathf.Epsilon))
+                else if (playOnAwake || (delay <= Mathf.Epsilon))
                 {
                     Play();
                 }
-                else if (num3 > 0f)
+                else if (delay > 0f)
                 {
-                    AudioManager.AddDelayed(this, num3);
+                    AudioManager.AddDelayed(this, delay);
                 }
             }
         }
