@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Rules of the screen effects (jobs.md J22): the overlay's flash, the camera's tilt, pinch zoom and shake, shadows, bloom
+// Rules of the screen effects: the overlay's flash, the camera's tilt, pinch zoom and shake, shadows, bloom
 // and shader LOD by the quality preset, animated texture sheets, material switches and the level's light animation.
 public class EffectsRulesTests
 {

@@ -54,7 +54,7 @@ public class LevelJobTests
 	}
 
 	[Fact]
-	public void J05_LevelLoad()
+	public void LevelLoadJob()
 	{
 		Fresh.LevelSelect();
 		Renderer menuFade = All<CameraFX>()[0].GetComponentInChildren<MeshRenderer>();
@@ -81,7 +81,7 @@ public class LevelJobTests
 	}
 
 	[Fact]
-	public void J06_Throw()
+	public void ThrowJob()
 	{
 		GameStatusSingleplayer game = Fresh.EnterLevel();
 		Ball ball = Powershot(60);
@@ -100,7 +100,7 @@ public class LevelJobTests
 	}
 
 	[Fact]
-	public void J07_KnockCans()
+	public void KnockCansJob()
 	{
 		GameStatusSingleplayer game = Fresh.EnterLevel();
 		Ball ball = Fresh.Throw();
@@ -118,7 +118,7 @@ public class LevelJobTests
 	}
 
 	[Fact]
-	public void J08_LevelSuccess()
+	public void LevelSuccessJob()
 	{
 		GameStatusSingleplayer game = Fresh.WinLevel();
 		GuiSuccess screen = Current.GetComponent<GuiSuccess>();
@@ -141,7 +141,7 @@ public class LevelJobTests
 	}
 
 	[Fact]
-	public void J09_LevelFailed()
+	public void LevelFailedJob()
 	{
 		GameStatusSingleplayer game = Fresh.EnterLevel();
 		for (int i = 0; i < 3; i++)
@@ -161,7 +161,7 @@ public class LevelJobTests
 	}
 
 	[Fact]
-	public void J10_Pause()
+	public void PauseJob()
 	{
 		GameStatusSingleplayer game = Fresh.EnterLevel();
 		Puszka can = Fresh.RequiredCans()[0];
@@ -187,7 +187,7 @@ public class LevelJobTests
 	}
 
 	[Fact]
-	public void J12_BallShop()
+	public void BallShopJob()
 	{
 		GameStatusSingleplayer game = Fresh.EnterLevel();
 		OpenShop();
@@ -328,7 +328,7 @@ public class LevelJobTests
 	static TutorialArrow[] Arrows() { return All<TutorialArrow>(); }
 
 	[Fact]
-	public void J20_Tutorial()
+	public void TutorialJob()
 	{
 		Fresh.EnterLevel();
 		Host.Run(3.5f);

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The menu jobs (jobs.md J1-J4, J13, J21, J24), each played from its start as the player or the host does.
+// The menu jobs, each played from its start as the player or the host does.
 public class MenuJobTests
 {
 	public MenuJobTests() { Fresh.Start(); }
@@ -50,7 +50,7 @@ public class MenuJobTests
 	}
 
 	[Fact]
-	public void J01_Boot()
+	public void BootJob()
 	{
 		Scenes.Register();
 		Host.LoadScene("Boot");
@@ -67,7 +67,7 @@ public class MenuJobTests
 	}
 
 	[Fact]
-	public void J02_MenuNavigation()
+	public void MenuNavigationJob()
 	{
 		Fresh.Boot();
 		Win(0, 1000, 3);
@@ -110,7 +110,7 @@ public class MenuJobTests
 	}
 
 	[Fact]
-	public void J03_WorldSelect()
+	public void WorldSelectJob()
 	{
 		GameCenterBinding.friends.Add(new GameCenterPlayer { playerId = "G:2", alias = "Rival" });
 		GameCenterBinding.scores.Add(new GameCenterScore { category = "CK3_ScoreClassic1", playerId = "G:2", alias = "Rival", value = 9000 });
@@ -136,7 +136,7 @@ public class MenuJobTests
 	}
 
 	[Fact]
-	public void J04_LevelSelect()
+	public void LevelSelectJob()
 	{
 		Fresh.Boot();
 		Fresh.WinLevel();
@@ -164,7 +164,7 @@ public class MenuJobTests
 	}
 
 	[Fact]
-	public void J13_Options()
+	public void OptionsJob()
 	{
 		Fresh.Boot();
 		Win(0, 1000, 3);
@@ -198,7 +198,7 @@ public class MenuJobTests
 	}
 
 	[Fact]
-	public void J21_InfoScreen()
+	public void InfoScreenJob()
 	{
 		GameCenterBinding.friends.Add(new GameCenterPlayer { playerId = "G:2", alias = "Rival" });
 		GameCenterBinding.scores.Add(new GameCenterScore { category = "CK3_ScoreGlobal", playerId = "G:2", alias = "Rival", value = 50000 });
@@ -224,7 +224,7 @@ public class MenuJobTests
 	}
 
 	[Fact]
-	public void J24_WorldUnlock()
+	public void WorldUnlockJob()
 	{
 		Fresh.Boot();
 		// 30 stars: the level's success stores the world it unlocks (GameStatusSingleplayer.CheckUnlocked); the app is launched again.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Rules of the menus that the audit of their code rests on (jobs.md J2-J4, J8's unlock announcement, J24).
+// Rules that the menu jobs rest on: navigation, world and level select, the unlock announced after a level, world unlock.
 public class MenuRulesTests
 {
 	public MenuRulesTests()

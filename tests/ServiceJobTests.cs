@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The jobs around the levels (jobs.md J11, J14-J19, J22, J23): the endless game, saves, iCloud, Game Center, sharing,
+// The jobs around the levels: the endless game, saves, iCloud, Game Center, sharing,
 // notifications, screen effects and sound, each played from its start as the player or the host does.
 public class ServiceJobTests
 {
@@ -24,7 +24,7 @@ public class ServiceJobTests
 	}
 
 	[Fact]
-	public void J11_ClassicMode()
+	public void ClassicModeJob()
 	{
 		PlayerPrefsWrapper.SetIntSecure("unlockedEndless1", 1); // world 1's endless game, opened in an earlier run
 		Fresh.Boot();
@@ -71,7 +71,7 @@ public class ServiceJobTests
 	}
 
 	[Fact]
-	public void J14_ProgressKept()
+	public void ProgressKeptJob()
 	{
 		Fresh.Boot();
 		Fresh.WinLevel();
@@ -88,7 +88,7 @@ public class ServiceJobTests
 	}
 
 	[Fact]
-	public void J15_ICloudSync()
+	public void ICloudSyncJob()
 	{
 		// Device B, iCloud on: level 1 won with 5000 and the unlock-all bought; its store is kept aside to arrive later.
 		Fresh.Restart("B");
@@ -120,7 +120,7 @@ public class ServiceJobTests
 	}
 
 	[Fact]
-	public void J16_Achievements()
+	public void AchievementsJob()
 	{
 		Fresh.Boot();
 		Fresh.EnterLevel();
@@ -144,7 +144,7 @@ public class ServiceJobTests
 	}
 
 	[Fact]
-	public void J17_GameCenter()
+	public void GameCenterJob()
 	{
 		GameCenterBinding.friends.Add(new GameCenterPlayer { playerId = "G:2", alias = "Rival" });
 		GameCenterBinding.friends.Add(new GameCenterPlayer { playerId = "G:3", alias = "Zoë" });
@@ -182,7 +182,7 @@ public class ServiceJobTests
 	}
 
 	[Fact]
-	public void J18_SocialShare()
+	public void SocialShareJob()
 	{
 		Fresh.Boot();
 		Fresh.WinLevel();
@@ -206,7 +206,7 @@ public class ServiceJobTests
 	}
 
 	[Fact]
-	public void J19_Notifications()
+	public void NotificationsJob()
 	{
 		Fresh.Boot();
 		Fresh.LevelSelect();
@@ -225,7 +225,7 @@ public class ServiceJobTests
 	}
 
 	[Fact]
-	public void J22_ScreenEffectsAndQuality()
+	public void ScreenEffectsAndQualityJob()
 	{
 		iPhoneSettings.generation = iPhoneGeneration.iPhone4; // a device the game lists as low-end
 		Fresh.Boot();
@@ -249,7 +249,7 @@ public class ServiceJobTests
 	}
 
 	[Fact]
-	public void J23_Audio()
+	public void AudioJob()
 	{
 		Fresh.Boot();
 		Fresh.Option(OptionType.Music, false);
