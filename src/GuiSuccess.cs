@@ -233,7 +233,7 @@ public class GuiSuccess : MonoBehaviour
 	void SwitchState()
 	{		
 		if(levelSuccessState != LevelSuccessState.Finish)
-			levelSuccessState = (LevelSuccessState)levelSuccessState + 1;
+			levelSuccessState = levelSuccessState + 1;
 				
 		switch(levelSuccessState)
 		{

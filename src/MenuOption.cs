@@ -25,9 +25,8 @@ public class MenuOption : MonoBehaviour {
 			// written in ToggleOption.
 			string optionName = "Enable" + type.ToString();
 			if(PlayerPrefs.HasKey(optionName)) {
-				int temp = PlayerPrefs.GetInt(optionName);
 				// Any positive stored value counts as on; with no key the inspector value is kept.
-				on = temp > 0;
+				on = PlayerPrefs.GetInt(optionName) > 0;
 			}
 		}
 		

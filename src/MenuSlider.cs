@@ -124,8 +124,7 @@ public class MenuSlider : MonoBehaviour {
 			if(this.dotTimeout <= 0.0f && grabbed && Input.GetMouseButton(0)) {
 				if(collider.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 100)) {
 				
-					Vector3 delta = hit.point;
-					speed = delta - grabPoint;
+					speed = hit.point - grabPoint;
 					
 					// Detech slide state
 					if(slideState == MenuSlideState.None) {					

@@ -260,9 +260,9 @@ public class MenuWorld : MonoBehaviour {
 			world_pos.y = 0.0f;
 			world_pos.z = 0.0f;
 			
-			float dot = (pos - world_pos).sqrMagnitude;
+			float sqrDistance = (pos - world_pos).sqrMagnitude;
 			
-			if(dot <= 0.1f)
+			if(sqrDistance <= 0.1f)
 			{
 				if(!refreshStats)
 				{
@@ -280,7 +280,7 @@ public class MenuWorld : MonoBehaviour {
 					}
 				}
 			}
-			if(dot <= 15)
+			if(sqrDistance <= 15)
 			{
 				if(MenuManager.instance.currentMenu && MenuManager.instance.currentMenu.slider && MenuManager.instance.currentMenu.slider.acticated)
 				{
