@@ -179,9 +179,9 @@ public class MenuManager : MonoBehaviour
                     EnableInput(false);
                     UnlockSequence(true);
                     currentMenu = targetMenu = worldSelector;
-                    Vector3 newPosition1 = worldSelector.transform.position;
-                    newPosition1.z = guiCamera.transform.position.z;
-                    guiCamera.transform.position = newPosition1;
+                    Vector3 newPosition = worldSelector.transform.position;
+                    newPosition.z = guiCamera.transform.position.z;
+                    guiCamera.transform.position = newPosition;
 
                     cameraAnimator.MoveCamera(worldSelector.GetTargetPosition(), worldSelector.GetOffset(), worldSelector.rotation, null, null, 0, 0, null);
                     worldSelector.gameObject.BroadcastMessage("OnFadeIn", SendMessageOptions.DontRequireReceiver);
@@ -1244,7 +1244,7 @@ public class MenuManager : MonoBehaviour
         {
             if (localTouchFX)
             {
-                localTouchFX.particleSystem.SetParticles((ParticleSystem.Particle[])null, 0);
+                localTouchFX.particleSystem.SetParticles(null, 0);
             }
 
             springAnimTimer = cameraSpringAnimTime;
@@ -1279,7 +1279,7 @@ public class MenuManager : MonoBehaviour
             {
                 if (localTouchFX)
                 {
-                    localTouchFX.particleSystem.SetParticles((ParticleSystem.Particle[])null, 0);
+                    localTouchFX.particleSystem.SetParticles(null, 0);
                 }
 
                 springAnimTimer = cameraSpringAnimTime;
@@ -1615,8 +1615,7 @@ public class MenuManager : MonoBehaviour
 
     void UnlockAllSequence()
     {
-        Color FlashColor = Color.black;
-        cameraFX.Flash(FlashColor, 0.4f);
+        cameraFX.Flash(Color.black, 0.4f);
         UnlockAll();
         UnlockWorld(GameSettings.instance.selectedWorld + 1);
     }
@@ -1836,8 +1835,7 @@ public class MenuManager : MonoBehaviour
     [ContextMenu("FlashTest")]
     void FlashTest()
     {
-        Color FlashColor = Color.black;
-        cameraFX.Flash(FlashColor, 0.8f);
+        cameraFX.Flash(Color.black, 0.8f);
     }
 
     void DisableNotifyButton()
@@ -1856,8 +1854,7 @@ public class MenuManager : MonoBehaviour
         }
         if (enablingButton)
         {
-            Color FlashColor = Color.black;
-            cameraFX.Flash(FlashColor, 0.8f);
+            cameraFX.Flash(Color.black, 0.8f);
         }
         PlayerPrefsWrapper.SetIntSecure("NotificationsEnabled", 1);
     }
