@@ -37,10 +37,10 @@ public class GuiTutorial : MonoBehaviour
 		if(tutorial)
 		{
 			MenuManager.instance.menuShadowProjector.SetActive(true);
-			GameObject booyaka = LevelSpawner.instance.SpawnObject(tutorial);
-			booyaka.transform.parent = pivot.transform;
+			GameObject tutorialObject = LevelSpawner.instance.SpawnObject(tutorial);
+			tutorialObject.transform.parent = pivot.transform;
 			
-			Transform chains = booyaka.transform.Find("chains");
+			Transform chains = tutorialObject.transform.Find("chains");
 			if(chains)
 			{
 				SpringJoint spring = chains.gameObject.GetComponent<SpringJoint>();
