@@ -32,9 +32,7 @@ public class CameraAnimator : MonoBehaviour
     {
         if (this.fade)
         {
-            float deltaTime = Time.deltaTime;
-            float sqrMagnitude = (this.targetPosition - base.transform.position).sqrMagnitude;
-            this.fadeTimer += deltaTime;
+            this.fadeTimer += Time.deltaTime;
             // Clamps the timer to the end before the last UpdatePosition, so the final frame lands
             // exactly on the target.
             if (this.fadeTimer >= this.animTime)
